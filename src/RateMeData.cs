@@ -1,0 +1,12 @@
+/// <summary>
+/// Rate-prompt state, held in GameSaveData.rateMe.
+/// </summary>
+public class RateMeData {
+	
+	public string type;
+	
+	public string gameVersion;
+	
+	public int lastShown;
+
+}

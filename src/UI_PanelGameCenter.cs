@@ -1,0 +1,52 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UI_PanelGameCenter : MonoBehaviour
+{
+    public Text mainText;
+
+    string origText;
+	
+	GameSettings GS;
+    GameSaveData SD;
+
+    /// <summary>
+    /// The original text is kept as a format template, because OnEnable replaces mainText.text with
+    /// the formatted string.
+    /// </summary>
+    void Awake()
+    {
+        origText = mainText.text;
+    }
+
+	void OnEnable()
+    {
+        GS = Singleton<GameSettings>.Instance;
+        SD = GS.saveData;
+        // If the settings are missing, the panel hides itself, but the SetActive call below can
+        // show it again based on GS.initialized.
+        if ( SD.settings != null )
+        { }
+        else
+        {
+            gameObject.SetActive(false);
+            Debug.LogError("Savedata settings unavailable!");
+        }
+
+		// The panel is only visible once GameSettings has finished initialising.
+		gameObject.SetActive(GS.initialized);
+        transform.SetAsLastSibling();
+		mainText.text = string.Format( origText,"Leaderboards" );
+	}
+
+	public void OnClickEnable(){
+        GameSettings.instance.SetGameServices( true );
+        gameObject.SetActive(false);
+	}
+
+	public void OnClickDisable(){
+        GameSettings.instance.SetGameServices( false );
+        gameObject.SetActive(false);
+	}
+
+}
