@@ -1,0 +1,4 @@
+// Stands in for Unibill's initialisation result.
+public enum UnibillState {
+	SUCCESS
+}
