@@ -133,6 +133,18 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>The active objects of the scene, each root followed by its children in order.</summary>
+		public static IEnumerable<GameObject> ActiveObjects () {
+			return objects.Where(go => go.transform.m_Parent == null).ToArray().SelectMany(Walk);
+		}
+
+		static IEnumerable<GameObject> Walk (GameObject go) {
+			if (!go.activeInHierarchy) {
+				return new GameObject[0];
+			}
+			return new[] { go }.Concat(go.transform.m_Children.ToArray().SelectMany(c => Walk(c.m_GameObject)));
+		}
+
 		/// <summary>Runs frames until the given real seconds have passed.</summary>
 		public static void Run (float seconds) {
 			for (float t = 0; t < seconds - frameLength * 0.5f && !quit; t += frameLength) {

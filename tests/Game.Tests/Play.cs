@@ -1,0 +1,32 @@
+// Shared by the tests: each starts the game from a clean world through the host, on a new save
+// folder, and drives it by the host's typed commands.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Play {
+	public static string dataPath;
+
+	/// <summary>Boots the game on a new save folder (or the given one) up to "Select Player".</summary>
+	public static void Start (int seed = 1, string folder = null) {
+		dataPath = folder ?? Directory.CreateTempSubdirectory("game-test").FullName;
+		Host.Boot(dataPath, seed);
+	}
+
+	/// <summary>Runs typed commands; returns what they print.</summary>
+	public static List<string> Do (params string[] commands) {
+		return commands.SelectMany(Host.Execute).ToList();
+	}
+
+	public static T Find<T> () where T : Object {
+		return Object.FindObjectOfType<T>();
+	}
+
+	public static GameObject Obj (string name) {
+		return GameObject.Find(name);
+	}
+}
