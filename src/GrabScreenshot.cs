@@ -21,6 +21,9 @@ public class GrabScreenshot : MonoBehaviour {
 	}
 
 	void OnGameStateChange(GameManager.GameStates state){
+		if(state == GameManager.GameStates.GameEnd) {
+			StartCoroutine(Grab());
+		}
 	}
 	 
    	private IEnumerator Grab() {
