@@ -86,6 +86,7 @@ namespace UnityEngine {
 		internal bool m_Active = true;
 		internal bool m_DontDestroy;
 		internal bool m_Prefab;
+		bool m_Activating;
 		Transform m_Transform;
 
 		public int layer;
@@ -128,12 +129,19 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>As in Unity, a change asked for while the object's own change is running is refused.</summary>
 		public void SetActive (bool value) {
 			if (m_Active == value) {
 				return;
 			}
+			if (m_Activating) {
+				Debug.LogError("GameObject is already being activated or deactivated.");
+				return;
+			}
 			m_Active = value;
+			m_Activating = true;
 			Engine.RefreshTree(this);
+			m_Activating = false;
 		}
 
 		public T AddComponent<T> () where T : Component {
