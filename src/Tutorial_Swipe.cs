@@ -3,6 +3,12 @@ using UnityEngine;
 
 public class Tutorial_Swipe : MonoBehaviour {
     public Animator anim;
+
+    void Awake()
+    {
+        GameManager.instance.tutorialSwipe = this;
+    }
+
     /// <summary>
     /// The close animation is only triggered while the tutorial is showing; OnTutorialEnd is meant
     /// to run at the end of that animation.
