@@ -200,9 +200,14 @@ namespace UnityEngine {
 
 		internal static void Clear () { pending.Clear(); }
 
-		/// <summary>Setting a trigger again restarts its clip: its events not yet sent are dropped.</summary>
+		/// <summary>
+		/// A trigger set again while its clip still has events to send does not restart it; set
+		/// again after, it plays the clip again (so a trigger set every frame loops its clip).
+		/// </summary>
 		internal static void Schedule (Animator animator, string trigger) {
-			pending.RemoveAll(p => p.animator == animator && p.e.trigger == trigger);
+			if (pending.Exists(p => p.animator == animator && p.e.trigger == trigger)) {
+				return;
+			}
 			foreach (Animator.Event e in animator.events) {
 				if (e.trigger == trigger) {
 					pending.Add(new Pending { animator = animator, e = e, time = Time.time + e.delay });
