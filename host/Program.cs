@@ -43,7 +43,7 @@ public static class Host {
 
 	/// <summary>
 	/// A new start from a clean world: the save folder, the random seed, the boot scene, then the
-	/// frames until the first scene the scripts load is up.
+	/// frames until the first scene the scripts load has started.
 	/// </summary>
 	public static void Boot (string dataPath, int seed) {
 		Engine.Reset();
@@ -53,9 +53,10 @@ public static class Host {
 		Application.persistentDataPath = dataPath;
 		Engine.sceneBuilder = Scenes.Build;
 		Engine.LoadScene("Boot");
-		for (int i = 0; i < 10 && Engine.loadedScene == "Boot"; i++) {
+		while (Engine.loadedScene == "Boot") {
 			Engine.Frame();
 		}
+		Engine.Frame();
 	}
 
 	/// <summary>Runs one typed command; returns what it prints.</summary>

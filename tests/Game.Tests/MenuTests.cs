@@ -35,7 +35,9 @@ public class MenuTests {
 	[Fact]
 	public void J2_FirstStartGivesFiveLivesOnceAndAsksForRankings () {
 		Play.Start();
-		Unibiller.CreditBalance("coins", 150);
+		Assert.Equal(("5", "0"), (Label("Lives"), Label("Coins")));
+		Unibiller.CreditBalance("coins", 135);
+		StoreManager.instance.CreditRewardCoins();
 		Play.Do("wait 0.5");
 		Assert.Equal(("5", "150"), (Label("Lives"), Label("Coins")));
 		Assert.True(Shown("RankingsWindow"));
