@@ -155,6 +155,12 @@ public static class Host {
 			+ (gs != null && gs.initialized ? ", best " + gs.bestScore + ", played " + gs.timesPlayed + ", character " + gs.saveData.selectedCharacter : "")
 			+ ", game services " + (NPBinding.GameServices.LocalUser.IsAuthenticated ? "signed in" : "signed out")
 			+ (AudioListener.pause ? ", sound paused" : ""));
+		SoundManager sound = SoundManager.instance;
+		if (sound != null && sound.audioMixer.currentSnapshot != null) {
+			GameMusic music = GameMusic.instance;
+			lines.Add("mix " + sound.audioMixer.currentSnapshot.name + (music == null ? "" : ", music " + (music.deathSource != null && music.deathSource.isPlaying ? "death"
+				: music.audioSource.isPlaying && !music.audioSource.mute ? "on" : "off")) + ", sounds " + string.Join(" ", sound.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).DefaultIfEmpty("none")));
+		}
 		foreach (GameObject go in Engine.ActiveObjects()) {
 			if (!(go.transform is RectTransform) || go.transform.parent == null) {
 				continue;

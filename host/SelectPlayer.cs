@@ -23,8 +23,8 @@ static partial class Scenes {
 		balance.uiLives = Make.Label("Lives", balance.transform);
 		Tap("Play", ui, "OnPlay").playerSelectManager = manager;
 		Tap("RestorePurchases", ui, "OnRestorePurchases");
-		Make.Button("Store", ui, manager, "OpenStore");
-		Make.Button("Settings", ui, manager, "OpenSettings");
+		Push("Store", ui, manager, "OpenStore");
+		Push("Settings", ui, manager, "OpenSettings");
 		UI_PanelLeaderboardButtons boards = Make.UI<UI_PanelLeaderboardButtons>("LeaderboardButtons", ui);
 		boards.buttonEnabled = Make.Button("Leaderboard", boards.transform, boards, "OnClickGameCenterButton");
 		boards.buttonDisabled = Make.Button("LeaderboardOff", boards.transform, boards, "OnClickDisabledButton");
@@ -73,6 +73,13 @@ static partial class Scenes {
 		Make.Button("Enable", rankings.transform, rankings, "OnClickEnable");
 		Make.Button("Disable", rankings.transform, rankings, "OnClickDisable");
 
+		// The close prompt, opened by its button (SetActive(true)); cancelling destroys it.
+		UI_CloseApp prompt = Make.UI<UI_CloseApp>("ClosePrompt", ui, false);
+		Make.Label("ClosePromptText", prompt.transform, "Close the game?");
+		Make.Button("Close", prompt.transform, prompt, "OnClose");
+		Make.Button("Back", prompt.transform, prompt, "OnCancel");
+		Push("Exit", ui, prompt.gameObject, "SetActive", true);
+
 		UITransitionLoadingScreen loading = Make.UI<UITransitionLoadingScreen>("LoadingScreen", ui, false);
 		loading.anim = Make.Anim(loading.gameObject, ("Load", "LoadScene", 1f));
 		manager.StoreWindow = shop.gameObject;
@@ -109,6 +116,15 @@ static partial class Scenes {
 			tile.particles.gameObject.SetActive(false);
 			Make.OnPointer(tile.gameObject, EventTriggerType.PointerClick, tile, "TapPlayer");
 		}
+	}
+
+	/// <summary>A push button with its label: pressed, the label moves down; a click sounds, then calls the method.</summary>
+	static void Push (string name, Transform parent, Object target, string method, bool argument = false) {
+		Button b = Make.Button(name, parent, null, null);
+		b.gameObject.AddComponent<UI_Push_Button>();
+		b.onClick.AddPersistentListener(b.gameObject.AddComponent<ButtonSound>(), "PlaySound");
+		b.onClick.AddPersistentListener(target, method, argument);
+		Make.Label(name + "Label", b.transform, name);
 	}
 
 	/// <summary>A text tap element: colours on press, clicks on release, and calls its method on a tap.</summary>

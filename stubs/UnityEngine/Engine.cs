@@ -63,6 +63,7 @@ namespace UnityEngine {
 			loadedScene = null;
 			quit = false;
 			building = false;
+			frameLength = 1f / 60f;
 			Time.Reset();
 			AudioListener.pause = false;
 			QualitySettings.SetQualityLevel(5, true);
