@@ -147,7 +147,8 @@ public static class Host {
 		string state = "scene " + Engine.loadedScene + ", time scale " + Time.timeScale;
 		GameManager gm = UnityEngine.Object.FindObjectOfType<GameManager>();
 		if (gm != null) {
-			state += ", game " + gm.currentGameState + ", lanes " + gm.lanesCrossed + ", hero " + gm.player.currentPlayerState + (gm.player.isDead ? " (dead)" : "");
+			BP_Section section = Engine.ActiveObjects().Select(go => go.GetComponent<BP_Section>()).FirstOrDefault(b => b != null && b.sectionNumber == gm.lanesCrossed);
+			state += ", game " + gm.currentGameState + ", lanes " + gm.lanesCrossed + (section != null ? " (on " + section.name + ")" : "") + ", hero " + gm.player.currentPlayerState + (gm.player.isDead ? " (dead)" : "");
 		}
 		lines.Add(state);
 		GameSettings gs = GameSettings.instance;
