@@ -17,7 +17,7 @@ public static class Host {
   click NAME                      tap a button, toggle or object (name or path, as 'screen' shows)
   press NAME / release NAME       pointer down / up on an element
   toggle NAME on|off              set a toggle
-  focus lost|regained             the app loses or regains focus
+  focus lost|regained             the app loses focus and pauses, or comes back
   offline / online                network connectivity
   answer BUTTON                   answer the open dialog (or: answer shared|closed for the share sheet)
   framelength SECONDS             length of each frame from now on (default 0.0167)
@@ -88,6 +88,7 @@ public static class Host {
 				break;
 			case "focus":
 				Engine.SendToAll("OnApplicationFocus", arg == "regained");
+				Engine.SendToAll("OnApplicationPause", arg != "regained");
 				Engine.Frame();
 				break;
 			case "offline":
