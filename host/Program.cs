@@ -27,8 +27,13 @@ public static class Host {
 	public static void Main (string[] args) {
 		string dataPath = args.Length > 0 ? args[0] : System.IO.Path.Combine(Directory.GetCurrentDirectory(), "save");
 		int seed = args.Length > 1 ? int.Parse(args[1]) : Environment.TickCount;
+		if (args.Length > 2) {
+			string[] size = args[2].Split('x');
+			UnityEngine.Screen.width = int.Parse(size[0]);
+			UnityEngine.Screen.height = int.Parse(size[1]);
+		}
 		Engine.onReport = m => Console.WriteLine("  > " + m);
-		Console.WriteLine("Save folder: " + System.IO.Path.GetFullPath(dataPath) + ", seed " + seed);
+		Console.WriteLine("Save folder: " + System.IO.Path.GetFullPath(dataPath) + ", seed " + seed + ", screen " + UnityEngine.Screen.width + "x" + UnityEngine.Screen.height);
 		Boot(dataPath, seed);
 		Console.WriteLine(Commands);
 		string line;
@@ -145,7 +150,7 @@ public static class Host {
 	/// <summary>The scene, the state of play, the balances, then every active UI element with its text or state.</summary>
 	public static List<string> Screen () {
 		List<string> lines = new List<string>();
-		string state = "scene " + Engine.loadedScene + ", time scale " + Time.timeScale;
+		string state = "scene " + Engine.loadedScene + ", time scale " + Time.timeScale + (Camera.main != null ? ", camera at " + Camera.main.transform.position : "");
 		GameManager gm = UnityEngine.Object.FindObjectOfType<GameManager>();
 		if (gm != null) {
 			BP_Section section = Engine.ActiveObjects().Select(go => go.GetComponent<BP_Section>()).FirstOrDefault(b => b != null && b.sectionNumber == gm.lanesCrossed);
