@@ -110,19 +110,6 @@ namespace UnityEngine {
 
 		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-		public Vector3 eulerAngles {
-			get {
-				// Inverse of Euler (z, then x, then y), in degrees 0..360.
-				float sinx = 2f * (w * x - y * z);
-				float ex = Math.Abs(sinx) >= 1f ? (float)Math.CopySign(Math.PI / 2, sinx) : (float)Math.Asin(sinx);
-				float ey = (float)Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y));
-				float ez = (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z));
-				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-			}
-		}
-
-		static float Wrap (float a) { return (a % 360f + 360f) % 360f; }
-
 		static Quaternion AngleAxis (float degrees, Vector3 axis) {
 			float h = degrees * Mathf.Deg2Rad * 0.5f;
 			float s = (float)Math.Sin(h);
@@ -204,8 +191,6 @@ namespace UnityEngine {
 			Vector3 t = Vector3.Cross(u, v) * 2f;
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
-
-		public override string ToString () { return eulerAngles.ToString(); }
 	}
 
 	public struct Color {
