@@ -105,10 +105,7 @@ namespace UnityEngine {
 			foreach (MonoBehaviour mb in behaviours.ToArray()) {
 				if (mb.m_EnabledState && !mb.m_Started && !mb.m_Destroyed) {
 					mb.m_Started = true;
-					object r = Send(mb, "Start", null);
-					if (r is IEnumerator) {
-						StartCoroutine(mb, (IEnumerator)r, null);
-					}
+					Send(mb, "Start", null);
 				}
 			}
 			foreach (MonoBehaviour mb in behaviours.ToArray()) {
@@ -173,7 +170,7 @@ namespace UnityEngine {
 		/// Calls the method of that name whatever its access, with the value when it takes one;
 		/// an exception is logged as the engine logs it, and the frame goes on.
 		/// </summary>
-		public static object Send (object target, string name, object value) {
+		internal static object Send (object target, string name, object value) {
 			MethodInfo m = FindMethod(target.GetType(), name);
 			if (m == null) {
 				return null;
