@@ -10,17 +10,7 @@ public class AcrossTests {
 
 	static GameManager Run (int seed, string folder = null) {
 		Play.Start(seed, folder);
-		Play.Do("click Play");
-		Until(() => Engine.loadedScene == "World");
-		Play.Do("wait 2.1");
-		return Play.Find<GameManager>();
-	}
-
-	static void Until (Func<bool> done, float seconds = 15) {
-		for (float t = 0; t < seconds && !done(); t += Engine.frameLength) {
-			Play.Do("wait 0.0167");
-		}
-		Assert.True(done());
+		return Play.ToWorld();
 	}
 
 	static AudioSource[] Pool () {
@@ -75,7 +65,7 @@ public class AcrossTests {
 		Play.Do("click Continue", "wait 3.5");
 		Assert.Equal("Game", SoundManager.instance.audioMixer.currentSnapshot.name);
 
-		Until(() => Sounding("coinBump").Any());
+		Play.Until(() => Sounding("coinBump").Any());
 		AudioSource bump = Sounding("coinBump")[0];
 		Assert.Equal(1, bump.spatialBlend);
 		Assert.Equal(25, bump.maxDistance);
@@ -84,7 +74,7 @@ public class AcrossTests {
 		Assert.Equal(5, SoundManager.instance.transform.childCount);
 
 		AudioSource music = GameMusic.instance.audioSource;
-		Until(() => game.player.isDead);
+		Play.Until(() => game.player.isDead);
 		Assert.True(music.mute && GameMusic.instance.deathSource.isPlaying);
 		Play.Do("wait 3.1");
 		Assert.False(music.mute);

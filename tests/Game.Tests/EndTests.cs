@@ -14,29 +14,19 @@ public class EndTests {
 	static bool Shown (string name) { return Play.Obj(name) != null; }
 	static double Cooldown (string time) { return (DateTime.Parse(time) - DateTime.UtcNow).TotalSeconds; }
 
-	static void Until (Func<bool> done, float seconds = 15) {
-		for (float t = 0; t < seconds && !done(); t += Engine.frameLength) {
-			Play.Do("wait 0.0167");
-		}
-		Assert.True(done());
-	}
-
 	/// <summary>Boots with the save's best and plays set, taps Play and waits until the hero may move.</summary>
 	static void Run (int best = 0, int played = 0) {
 		Play.Start(2);
 		Save.bestScore = best;
 		Save.timesPlayed = played;
-		Play.Do("click Play");
-		Until(() => Engine.loadedScene == "World");
-		Play.Do("wait 2.1");
-		game = Play.Find<GameManager>();
+		game = Play.ToWorld();
 	}
 
 	/// <summary>Walks across two lanes, is hit by a vehicle in the next and waits for the death panel.</summary>
 	static void Die (int best = 0, int played = 0) {
 		Run(best, played);
 		Play.Do("swipe up");
-		Until(() => game.lanesCrossed == 2);
+		Play.Until(() => game.lanesCrossed == 2);
 		Hit();
 		Play.Do("wait 1.5");
 	}
@@ -61,7 +51,7 @@ public class EndTests {
 		int ends = 0;
 		game.onGameStateChange += s => ends += s == GameManager.GameStates.GameEnd ? 1 : 0;
 		Play.Do("swipe up");
-		Until(() => game.lanesCrossed == 2);
+		Play.Until(() => game.lanesCrossed == 2);
 		game.PickupCoin();
 		Hit();
 		Assert.Equal(0, UIManager.instance.crossedLanes.crossFadeAlpha);

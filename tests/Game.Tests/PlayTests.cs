@@ -10,17 +10,7 @@ public class PlayTests {
 	/// <summary>Boots, taps Play, and waits for "World" and then for the opening to let the hero move.</summary>
 	static GameManager Run (int seed, float wait = 2.1f) {
 		Play.Start(seed);
-		Play.Do("click Play");
-		Until(() => Engine.loadedScene == "World");
-		Play.Do("wait " + wait);
-		return Play.Find<GameManager>();
-	}
-
-	static void Until (Func<bool> done, float seconds = 15) {
-		for (float t = 0; t < seconds && !done(); t += Engine.frameLength) {
-			Play.Do("wait 0.0167");
-		}
-		Assert.True(done());
+		return Play.ToWorld(wait);
 	}
 
 	static BP_Section[] Sections () {
@@ -65,7 +55,7 @@ public class PlayTests {
 		GameManager game = Run(2);
 		BP_Hero hero = game.player;
 		Play.Do("swipe up");
-		Until(() => hero.transform.position.z > 4.2f);
+		Play.Until(() => hero.transform.position.z > 4.2f);
 		Assert.Equal(BP_Hero.PlayerStates.Moving, hero.currentPlayerState);
 		Assert.InRange(game.beginGameTime, 2f, 2.3f);
 		Assert.True(hero.footstepAudioSource.isPlaying);
@@ -86,7 +76,7 @@ public class PlayTests {
 	public void CrossingALaneScoresAndMovesTheRoadOn () {
 		GameManager game = Run(2);
 		Play.Do("swipe up");
-		Until(() => game.lanesCrossed == 1);
+		Play.Until(() => game.lanesCrossed == 1);
 		Play.Do("wait 0.1");
 		Assert.True(Shows("Canvas/Lanes: \"1\""));
 		Assert.True(Shows("Canvas/ScorePopups/Popup(Clone)/PopupText: \"1\""));
@@ -95,9 +85,9 @@ public class PlayTests {
 		Assert.Equal(1, GameSettings.instance.bestScore);
 		Assert.Equal(5, Sections().Length);
 
-		Until(() => game.lanesCrossed == 2);
+		Play.Until(() => game.lanesCrossed == 2);
 		Assert.Equal(5, Sections().Last().sectionNumber);
-		Until(() => game.lanesCrossed == 7);
+		Play.Until(() => game.lanesCrossed == 7);
 		Assert.True(Sections().Last().isSpecial);
 		Assert.Equal(10, Sections().Last().sectionNumber);
 		Assert.True(Sections().First().sectionNumber > 2);
@@ -113,7 +103,7 @@ public class PlayTests {
 		Vector3 from = first.transform.position;
 		Play.Do("swipe up");
 		Assert.Equal(first.vehicleSettings.speed * 2 * Engine.frameLength, Vector3.Dot(first.transform.position - from, lane.direction), 3);
-		Until(() => Shows("Canvas/ScorePopups/Popup(Clone)/PopupText: \"!!!\""));
+		Play.Until(() => Shows("Canvas/ScorePopups/Popup(Clone)/PopupText: \"!!!\""));
 		Assert.True(Sounded("vehicleHorn"));
 		foreach (BP_Vehicle v in game.vehicleRecycler.getActive.Select(g => g.GetComponent<BP_Vehicle>())) {
 			float d = Mathf.Min(Vector3.Distance(game.player.transform.position, v.FrontPoint.position), Vector3.Distance(game.player.transform.position, v.RearPoint.position));
@@ -125,7 +115,7 @@ public class PlayTests {
 			}
 		}
 
-		Until(() => !lane.vehicleList.Contains(first));
+		Play.Until(() => !lane.vehicleList.Contains(first));
 		Assert.False(first.gameObject.activeSelf);
 		Assert.True(first.RearPoint.position.x * lane.direction.x > lane.endPoint.position.x * lane.direction.x);
 		BP_Vehicle last = lane.vehicleList.OrderBy(v => v.transform.position.x * lane.direction.x).First();
@@ -137,7 +127,7 @@ public class PlayTests {
 	public void ACoinPickedUpAddsToTheBalance () {
 		GameManager game = Run(9);
 		Play.Do("swipe up");
-		Until(() => Unibiller.GetCurrencyBalance("coins") == 1);
+		Play.Until(() => Unibiller.GetCurrencyBalance("coins") == 1);
 		Play.Do("wait 0.0167");
 		Assert.True(Shows("Canvas/Coins: \"1\""));
 		Assert.True(Sounded("soundCoinPickup"));
@@ -152,11 +142,11 @@ public class PlayTests {
 		GameManager game = Run(2);
 		GameObject box = PowerupManager.instance.mysteryBox;
 		Play.Do("swipe up");
-		Until(() => game.lanesCrossed == 3);
+		Play.Until(() => game.lanesCrossed == 3);
 		Assert.True(box.activeSelf);
 		Assert.Equal(6 * 6 - 2, box.transform.position.z, 3);
 		decimal coins = Unibiller.GetCurrencyBalance("coins");
-		Until(() => box.GetComponent<Powerup_MysteryBox>().floorCollider.enabled);
+		Play.Until(() => box.GetComponent<Powerup_MysteryBox>().floorCollider.enabled);
 		int burst = box.transform.FindChild("Coins").Cast<Transform>().Count(c => c.gameObject.activeSelf);
 		Assert.InRange(burst, 10, 19);
 		Play.Do("wait 0.1");
@@ -170,7 +160,7 @@ public class PlayTests {
 		Transform hero = game.player.transform;
 		Play.Do("swipe right");
 		float x = 0;
-		Until(() => { bool back = hero.position.x < x; x = Mathf.Max(x, hero.position.x); return back; });
+		Play.Until(() => { bool back = hero.position.x < x; x = Mathf.Max(x, hero.position.x); return back; });
 		Assert.InRange(x, 11.8f, 12.2f);
 		Assert.True(Sounded("playerDivert"));
 		Play.Do("swipe right", "wait 0.0167");
@@ -182,7 +172,7 @@ public class PlayTests {
 
 		Play.Do("swipe down");
 		float z = 0;
-		Until(() => { bool back = hero.position.z > z; z = Mathf.Min(z, hero.position.z); return back; });
+		Play.Until(() => { bool back = hero.position.z > z; z = Mathf.Min(z, hero.position.z); return back; });
 		Assert.True(Camera.main.WorldToScreenPoint(hero.position).y < 20);
 		Assert.Empty(Engine.errors);
 	}

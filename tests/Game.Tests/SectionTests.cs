@@ -16,18 +16,10 @@ public class SectionTests {
 		Play.Do("wait 1");
 	}
 
-	/// <summary>Runs a tenth of a second at a time, up to the seconds given, until the condition holds.</summary>
-	static bool Within (float seconds, Func<bool> condition) {
-		for (float t = 0; t < seconds && !condition(); t += 0.1f) {
-			Play.Do("wait 0.1");
-		}
-		return condition();
-	}
-
 	/// <summary>The hero put at the point dies there, then revives on the current section.</summary>
 	static void DieAtThenRevive (Vector3 point) {
 		hero.transform.position = new Vector3(point.x, 0, point.z);
-		Assert.True(Within(1, () => hero.isDead));
+		Play.Until(() => hero.isDead, 1);
 		GameManager.instance.RevivePlayer();
 		Play.Do("wait 1");
 		Assert.False(hero.isDead);
@@ -47,14 +39,14 @@ public class SectionTests {
 				continue;
 			}
 			Section_Part_Border border = s.transform.FindChild("Border").GetComponent<Section_Part_Border>();
-			Assert.True(Within(3, () => border.anim.GetBool("nextState")));
+			Play.Until(() => border.anim.GetBool("nextState"), 3);
 
 			if (s.transform.FindChild("Steps") != null) {
 				RaycastHit hit;
 				Assert.True(Physics.Raycast(new Ray(s.respawnPoint.position + Vector3.up, Vector3.down), out hit, 2, 1 << 9));
 				Assert.Equal(-1, hit.collider.GetComponent<SectionPart_Step>().depth);
 				Section_Part_Fish fish = s.transform.FindChild("Fish").GetComponent<Section_Part_Fish>();
-				Assert.True(Within(5, () => fish.anim.GetBool("Jump")));
+				Play.Until(() => fish.anim.GetBool("Jump"), 5);
 				// Water beyond the stones drowns; the revive is on the first stone, which holds.
 				DieAtThenRevive(s.transform.position + new Vector3(12.2f, 0, 4));
 				Assert.Equal(s.respawnPoint.position, hero.transform.position);
@@ -63,8 +55,8 @@ public class SectionTests {
 			Section_Stomper stomper = s.GetComponent<Section_Stomper>();
 			if (stomper != null) {
 				bool moved = false, smashed = false;
-				Assert.True(Within(10, () => (moved |= stomper.stompers.Where((p, i) => Mathf.Abs(p.transform.localPosition.x + 9 - 6 * i) > 1).Any())
-					& (smashed |= Play.Obj("thomperSmash") != null)));
+				Play.Until(() => (moved |= stomper.stompers.Where((p, i) => Mathf.Abs(p.transform.localPosition.x + 9 - 6 * i) > 1).Any())
+					& (smashed |= Play.Obj("thomperSmash") != null), 10);
 				DieAtThenRevive(stomper.stompers[1].transform.position);
 				Assert.All(stomper.stompers, p => Assert.False(p.gameObject.activeSelf));
 			}
@@ -73,7 +65,7 @@ public class SectionTests {
 				GameObject[] bullets = new[] { 0, 1 }.Select(i => s.transform.FindChild("Shooter" + i).GetComponent<Section_Part_ShootoutPerson>().bullet).ToArray();
 				// A shot just fired: the hero stands in its way.
 				Func<GameObject, bool> fired = b => b.activeSelf && Vector3.Distance(b.transform.position, b.transform.parent.position) < 3;
-				Assert.True(Within(8, () => bullets.Any(fired)));
+				Play.Until(() => bullets.Any(fired), 8);
 				Transform bullet = bullets.First(fired).transform;
 				DieAtThenRevive(bullet.position + bullet.forward * 1.5f);
 				// Shots end on the other shooter or a wall, never past the walls.
