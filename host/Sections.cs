@@ -9,22 +9,16 @@ static partial class Scenes {
 	}
 
 	/// <summary>
-	/// A special section `length` long: the sidewalk at its start, side walls, the lane crosser,
-	/// its points and a border; with ground on its whole length unless it says otherwise.
+	/// A special section `length` long (the shared section geometry): the sidewalk at its start
+	/// and a border; with ground on its whole length unless it says otherwise.
 	/// </summary>
 	static BP_Section Special (string name, float length, bool ground = true) {
-		BP_Section s = Make.Prefab(name).AddComponent<BP_Section>();
+		BP_Section s = Section(name, length);
 		Transform t = s.transform;
 		s.isSpecial = true;
 		s.originPoint = Make.Obj("OriginPoint", t).transform;
-		s.attachmentPoint = Make.Obj("AttachmentPoint", t, new Vector3(0, 0, length)).transform;
-		s.respawnPoint = Make.Obj("RespawnPoint", t, new Vector3(0, 0, -2)).transform;
 		float groundLength = ground ? length : 2;
 		Make.Box(Make.Obj("Ground", t), new Vector3(0, -0.5f, groundLength / 2 - 3), new Vector3(26, 1, groundLength), false, 9);
-		Make.Box(Make.Obj("WallLeft", t, new Vector3(-13, 0, 0)), new Vector3(0, 1, length / 2 - 3), new Vector3(1, 2, length), false, 10);
-		Make.Box(Make.Obj("WallRight", t, new Vector3(13, 0, 0)), new Vector3(0, 1, length / 2 - 3), new Vector3(1, 2, length), false, 10);
-		s.laneCrosser = Make.Obj<LaneCrosser>("LaneCrosser", t, new Vector3(0, 0, -2.75f));
-		Make.Box(s.laneCrosser.gameObject, Vector3.zero, new Vector3(40, 2, 0.5f), true);
 		Section_Part_Border border = Make.Obj<Section_Part_Border>("Border", t, new Vector3(-12, 0, length - 3.5f));
 		border.anim = Make.Anim(border.gameObject, ("nextState", "OnFinishAnimation", 1.5f));
 		return s;

@@ -224,20 +224,14 @@ static partial class Scenes {
 	/// sidewalk.
 	/// </summary>
 	static GameObject NormalSection (string name, bool left = false) {
-		BP_Section s = Make.Prefab(name).AddComponent<BP_Section>();
+		BP_Section s = Section(name, 6);
 		Transform t = s.transform;
-		s.attachmentPoint = Make.Obj("AttachmentPoint", t, new Vector3(0, 0, 6)).transform;
-		s.respawnPoint = Make.Obj("RespawnPoint", t, new Vector3(0, 0, -2)).transform;
 		Make.Box(Make.Obj("Sidewalk", t), new Vector3(0, -0.5f, -2), new Vector3(26, 1, 2), false, 9);
 		GameObject road = Make.Obj("Road", t);
 		Make.Box(road, new Vector3(0, -0.5f, 1), new Vector3(26, 1, 4), false, 9);
 		SpecialEventTexture texture = road.AddComponent<SpecialEventTexture>();
 		texture.mRenderer = road.AddComponent<MeshRenderer>();
 		texture.christmasTexture = new Texture2D(256, 256);
-		Make.Box(Make.Obj("WallLeft", t, new Vector3(-13, 0, 0)), new Vector3(0, 1, 0), new Vector3(1, 2, 6), false, 10);
-		Make.Box(Make.Obj("WallRight", t, new Vector3(13, 0, 0)), new Vector3(0, 1, 0), new Vector3(1, 2, 6), false, 10);
-		s.laneCrosser = Make.Obj<LaneCrosser>("LaneCrosser", t, new Vector3(0, 0, -2.75f));
-		Make.Box(s.laneCrosser.gameObject, Vector3.zero, new Vector3(40, 2, 0.5f), true);
 
 		VehicleLane lane = Make.Obj<VehicleLane>("Lane", t, new Vector3(0, 0, 1));
 		lane.direction = left ? Vector3.left : Vector3.right;
@@ -256,6 +250,22 @@ static partial class Scenes {
 		s.CallOnSpawn.AddPersistentListener(powerups, "GetPowerUp");
 		s.CallOnDespawn.AddPersistentListener(powerups, "DisablePowerUp");
 		return s.gameObject;
+	}
+
+	/// <summary>
+	/// A section `length` long, from local z -3: its attachment and respawn points, side walls
+	/// (layer 10) and the lane crosser at its start.
+	/// </summary>
+	static BP_Section Section (string name, float length) {
+		BP_Section s = Make.Prefab(name).AddComponent<BP_Section>();
+		Transform t = s.transform;
+		s.attachmentPoint = Make.Obj("AttachmentPoint", t, new Vector3(0, 0, length)).transform;
+		s.respawnPoint = Make.Obj("RespawnPoint", t, new Vector3(0, 0, -2)).transform;
+		Make.Box(Make.Obj("WallLeft", t, new Vector3(-13, 0, 0)), new Vector3(0, 1, length / 2 - 3), new Vector3(1, 2, length), false, 10);
+		Make.Box(Make.Obj("WallRight", t, new Vector3(13, 0, 0)), new Vector3(0, 1, length / 2 - 3), new Vector3(1, 2, length), false, 10);
+		s.laneCrosser = Make.Obj<LaneCrosser>("LaneCrosser", t, new Vector3(0, 0, -2.75f));
+		Make.Box(s.laneCrosser.gameObject, Vector3.zero, new Vector3(40, 2, 0.5f), true);
+		return s;
 	}
 
 	static Transform Spots (string name, Transform parent, float z, params float[] xs) {
