@@ -37,25 +37,7 @@ static partial class Scenes {
 		panel.purchaseWithCoinsButton = Make.Button("BuyWithCoins", p, panel, "OnCoinBuyCharacter");
 		panel.chooseButton = panel.unlockedButton = Make.Button("Choose", p, panel, "OnChooseCharacter");
 
-		UI_Store shop = Make.UI<UI_Store>("StoreWindow", ui, false);
-		Transform s = shop.transform;
-		shop.fadeBlack = Make.UI<Image>("FadeBlack", s).gameObject;
-		shop.storePanel = Make.UI("StorePanel", s, false);
-		foreach (var (name, id) in new[] { ("UnlockAll", "unlockall"), ("Lives10", "10lives"), ("Lives25", "25lives") }) {
-			Button buy = Make.Button(name, shop.storePanel.transform, null, null);
-			Store_Item item = buy.gameObject.AddComponent<Store_Item>();
-			buy.onClick.AddPersistentListener(item, "PurchaseMe");
-			item.iapID = "com.belnoto.roadrun2.iap." + id;
-			item.purchaseButton = buy;
-			item.disableOnPurchased = id == "unlockall";
-			item.titleLabel = Make.Label("Title", buy.transform);
-			item.priceLabel = Make.Label("Price", buy.transform);
-		}
-		Make.Button("Restore", shop.storePanel.transform, shop, "RestorePurchases");
-		Make.Button("CloseStore", shop.storePanel.transform, shop, "CloseWindow");
-		shop.noConnectionPanel = Make.UI("NoConnection", s, false);
-		Make.Label("NoConnectionText", shop.noConnectionPanel.transform, "No internet connection");
-		Make.Button("NoConnectionOk", shop.noConnectionPanel.transform, shop, "OnCloseNoConnectivityWindow");
+		UI_Store shop = StoreWindow(ui, true, ("UnlockAll", "unlockall"), ("Lives10", "10lives"), ("Lives25", "25lives"));
 
 		UI_SettingsPanel settings = Make.UI<UI_SettingsPanel>("SettingsWindow", ui, false);
 		Transform t = settings.transform;
@@ -88,13 +70,7 @@ static partial class Scenes {
 		manager.loadPlayScreen = loading.gameObject;
 
 		// After the windows, so that the store items still find it when the scene unloads.
-		StoreManager store = Make.Obj<StoreManager>("StoreManager");
-		store.storeStatus = Make.Prefab("StoreStatus");
-		StoreStatus status = store.storeStatus.AddComponent<StoreStatus>();
-		status.background = store.storeStatus.AddComponent<Image>();
-		status.statusText = Make.Label("Status", store.storeStatus.transform);
-		status.backgroundNormal = Color.white;
-		status.backgroundError = Color.red;
+		Make.Obj<StoreManager>("StoreManager").storeStatus = StoreStatus();
 		Make.Obj<AdManager>("AdManager");
 		Make.Obj<CharactersManager>("CharactersManager");
 		GameMusic music = Make.Obj<GameMusic>("MenuMusic");

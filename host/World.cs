@@ -124,21 +124,7 @@ static partial class Scenes {
 		Make.Button("CloseNoLives", noLives.transform, noLives, "CloseWindow");
 		death.uiNoLives = noLives.gameObject;
 
-		UI_Store shop = Make.UI<UI_Store>("StoreWindow", ui, false);
-		shop.fadeBlack = Make.UI<Image>("FadeBlack", shop.transform).gameObject;
-		shop.storePanel = Make.UI("StorePanel", shop.transform, false);
-		foreach (var (name, id) in new[] { ("Lives10", "10lives"), ("Lives25", "25lives") }) {
-			Button buy = Make.Button(name, shop.storePanel.transform, null, null);
-			Store_Item item = buy.gameObject.AddComponent<Store_Item>();
-			buy.onClick.AddPersistentListener(item, "PurchaseMe");
-			item.iapID = "com.belnoto.roadrun2.iap." + id;
-			item.titleLabel = Make.Label("Title", buy.transform);
-			item.priceLabel = Make.Label("Price", buy.transform);
-		}
-		Make.Button("CloseStore", shop.storePanel.transform, shop, "CloseWindow");
-		shop.noConnectionPanel = Make.UI("NoConnection", shop.transform, false);
-		Make.Label("NoConnectionText", shop.noConnectionPanel.transform, "No internet connection");
-		Make.Button("NoConnectionOk", shop.noConnectionPanel.transform, shop, "OnCloseNoConnectivityWindow");
+		UI_Store shop = StoreWindow(ui, false, ("Lives10", "10lives"), ("Lives25", "25lives"));
 		death.uiStore = noLives.uiStore = shop.gameObject;
 
 		NotConnected offline = Make.UI<NotConnected>("NotConnected", ui, false);
@@ -167,16 +153,6 @@ static partial class Scenes {
 		opening.unload = true;
 		opening.gameObject.AddComponent<PlayerCanStartMoving>();
 		opening.anim = Make.Anim(opening.gameObject, ("Unload", "SetPlayerCanStartMoving", 1f));
-	}
-
-	static GameObject StoreStatus () {
-		GameObject prefab = Make.Prefab("StoreStatus");
-		StoreStatus status = prefab.AddComponent<StoreStatus>();
-		status.background = prefab.AddComponent<Image>();
-		status.statusText = Make.Label("StatusText", prefab.transform);
-		status.backgroundNormal = Color.green;
-		status.backgroundError = Color.red;
-		return prefab;
 	}
 
 	/// <summary>
