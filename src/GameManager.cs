@@ -156,6 +156,7 @@ public class GameManager : MonoBehaviour
 		// Coins held at the start, cast from the store balance to compare against later pickups.
 		beginGameCoinsAmount = (int)StoreManager.instance.currentBalance;
 		lanesCrossed = 0;
+		totalTime = 0f;
 		
 		timesPlayedThisSession++;
 
@@ -176,9 +177,11 @@ public class GameManager : MonoBehaviour
 
 	public void StopTimer()
 	{
-		// Accumulates across pauses: each Paused or GameEnd adds the span since the last
-		// StartTimer.
+		// Accumulates across pauses: each Paused or GameEnd adds the span since the last start or
+		// stop, so a second stop adds nothing and the resume (time frozen while paused) goes on
+		// from there.
 		totalTime += Time.time - beginGameTime;
+		beginGameTime = Time.time;
 	}
 
 	public void SetGameState(GameStates state)

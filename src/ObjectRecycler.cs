@@ -11,9 +11,10 @@ public class ObjectRecycler
 
     public ObjectRecycler(GameObject[] prefabs, int amount, Transform parent = null)
     {
-        objectList = new List<GameObject>(amount);
+        objectList = new List<GameObject>(amount * prefabs.Length);
 
-        for (int i = 0; i < amount && prefabs.Length > 0; i++)
+        // amount copies of each prefab, the prefabs taking turns.
+        for (int i = 0; i < amount * prefabs.Length; i++)
         {
             GameObject objectPrefab = prefabs[i % prefabs.Length];
             if (objectPrefab == null)

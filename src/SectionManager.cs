@@ -131,7 +131,7 @@ public class SectionManager : MonoBehaviour {
 	}
 
 	public void FreeAllSections () {
-		// Despawned sections stay in sectionList; only the active ones are freed here.
+		// The active sections are freed, then the whole old road leaves sectionList.
 		var g = sectionList.Where(item => item.gameObject.activeSelf == true).ToArray();
 
 		for (int i = 0; i < g.Length; i++)
@@ -139,6 +139,7 @@ public class SectionManager : MonoBehaviour {
 			g[i].OnDespawnSection();
 			sectionRecycler.FreeObject(g[i].gameObject);
 		}
+		sectionList.Clear();
 	}
 
 	public void InitializePreviousReviveLanes () {

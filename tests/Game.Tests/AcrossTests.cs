@@ -50,7 +50,7 @@ public class AcrossTests {
 
 	[Fact]
 	public void J29_FivePooledSoundsSnapshotsByStateAndDeathMusic () {
-		GameManager game = Run(2);
+		GameManager game = Run(9);
 		Assert.Equal(5, Pool().Count(s => s.GetComponent<AudioObject>() != null));
 		Assert.Equal("Game", SoundManager.instance.audioMixer.currentSnapshot.name);
 		Play.Do("swipe up", "wait 0.3");

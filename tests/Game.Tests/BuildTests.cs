@@ -12,23 +12,24 @@ public class BuildTests {
 	public void ObjectRecyclerHandsOutFreeCopiesThenTheLongestUsed () {
 		Play.Start();
 		GameObject parent = new GameObject("Pool");
-		ObjectRecycler pool = new ObjectRecycler(new[] { Engine.CreatePrefab("a"), Engine.CreatePrefab("b") }, 3, parent.transform);
+		ObjectRecycler pool = new ObjectRecycler(new[] { Engine.CreatePrefab("a"), Engine.CreatePrefab("b") }, 2, parent.transform);
 
-		Assert.Equal(new[] { "a(Clone)", "b(Clone)", "a(Clone)" }, Enumerable.Range(0, 3).Select(i => parent.transform.GetChild(i).gameObject.name));
-		Assert.All(Enumerable.Range(0, 3), i => Assert.False(parent.transform.GetChild(i).gameObject.activeSelf));
+		// The amount is per prefab.
+		Assert.Equal(new[] { "a(Clone)", "b(Clone)", "a(Clone)", "b(Clone)" }, Enumerable.Range(0, 4).Select(i => parent.transform.GetChild(i).gameObject.name));
+		Assert.All(Enumerable.Range(0, 4), i => Assert.False(parent.transform.GetChild(i).gameObject.activeSelf));
 		Assert.Empty(pool.getActive);
 
-		GameObject first = pool.nextFree, second = pool.nextFree, third = pool.nextFree;
-		Assert.Equal(3, new[] { first, second, third }.Distinct().Count());
-		Assert.Equal(3, pool.getActive.Length);
-		Assert.Same(first, pool.nextFree);
-		Assert.Same(second, pool.nextFree);
-		Assert.True(first.activeSelf);
+		GameObject[] given = Enumerable.Range(0, 4).Select(i => pool.nextFree).ToArray();
+		Assert.Equal(4, given.Distinct().Count());
+		Assert.Equal(4, pool.getActive.Length);
+		Assert.Same(given[0], pool.nextFree);
+		Assert.Same(given[1], pool.nextFree);
+		Assert.True(given[0].activeSelf);
 
-		pool.FreeObject(third);
-		Assert.False(third.activeSelf);
-		Assert.Equal(new[] { first, second }.ToHashSet(), pool.getActive.ToHashSet());
-		Assert.Same(third, pool.nextFree);
+		pool.FreeObject(given[2]);
+		Assert.False(given[2].activeSelf);
+		Assert.Equal(new[] { given[0], given[1], given[3] }.ToHashSet(), pool.getActive.ToHashSet());
+		Assert.Same(given[2], pool.nextFree);
 		Assert.Empty(Engine.errors);
 	}
 

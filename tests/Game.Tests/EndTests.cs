@@ -16,7 +16,7 @@ public class EndTests {
 
 	/// <summary>Boots with the save's best and plays set, taps Play and waits until the hero may move.</summary>
 	static void Run (int best = 0, int played = 0) {
-		Play.Start(2);
+		Play.Start(1);
 		Save.bestScore = best;
 		Save.timesPlayed = played;
 		game = Play.ToWorld();
@@ -49,8 +49,12 @@ public class EndTests {
 		Save.settings.rankings = true;
 		NPBinding.GameServices.LocalUser.Authenticate(null);
 		int ends = 0;
-		game.onGameStateChange += s => ends += s == GameManager.GameStates.GameEnd ? 1 : 0;
-		Play.Do("swipe up");
+		float end = 0;
+		game.onGameStateChange += s => { if (s == GameManager.GameStates.GameEnd) { ends++; end = Time.time; } };
+		// A pause on the way: the time walked before it counts once.
+		Play.Do("swipe up", "wait 0.5");
+		float start = game.beginGameTime;
+		Play.Do("click Pause", "click Continue", "wait 3.1");
 		Play.Until(() => game.lanesCrossed == 2);
 		game.PickupCoin();
 		Hit();
@@ -67,7 +71,7 @@ public class EndTests {
 		Assert.True(Shown("NewBestBadge"));
 		Assert.Equal("1", Label("BestScore"));
 		Assert.Equal("+" + Unibiller.GetCurrencyBalance("coins"), Label("CoinsEarned"));
-		Assert.InRange(game.totalTime, 1.5f, 3f);
+		Assert.Equal(end - start, game.totalTime, 3);
 		Assert.Equal((game.totalTime / 60).ToString("0.00"), Label("Time"));
 		Assert.Empty(Engine.errors);
 	}
@@ -126,6 +130,10 @@ public class EndTests {
 	[Fact]
 	public void J23_TryAgainLoadsANewRoadAndTheHeroCanMove () {
 		Die();
+		// The old road goes on to its special section 10.
+		for (int i = 0; i < 6; i++) {
+			game.CrossLane();
+		}
 		Play.Do("click TryAgain");
 		Assert.True(Shown("RetryLoadingScreen"));
 		Play.Do("wait 1.2");
@@ -137,6 +145,19 @@ public class EndTests {
 		Assert.Equal(-1.9f, game.player.transform.position.z, 3);
 		Play.Do("swipe up", "wait 0.3");
 		Assert.True(game.player.transform.position.z > -1);
+
+		// This run's time only; a revive at the new road's section 10 (made a normal one here) is on it.
+		float start = game.beginGameTime;
+		SectionManager.instance.specialSectionEvery = 100;
+		for (int i = 0; i < 10; i++) {
+			game.CrossLane();
+		}
+		game.player.Die();
+		Assert.Equal(Time.time - start, game.totalTime, 3);
+		Play.Do("wait 1.6", "click Revive");
+		BP_Section tenth = Engine.ActiveObjects().Select(g => g.GetComponent<BP_Section>()).Single(s => s != null && s.sectionNumber == 10);
+		Assert.Equal(tenth.respawnPoint.position, game.player.transform.position);
+		Assert.Empty(tenth.lanes[0].vehicleList);
 		Assert.Empty(Engine.errors);
 	}
 

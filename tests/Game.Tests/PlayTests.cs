@@ -74,7 +74,7 @@ public class PlayTests {
 
 	[Fact]
 	public void CrossingALaneScoresAndMovesTheRoadOn () {
-		GameManager game = Run(2);
+		GameManager game = Run(1);
 		Play.Do("swipe up");
 		Play.Until(() => game.lanesCrossed == 1);
 		Play.Do("wait 0.1");
@@ -97,7 +97,7 @@ public class PlayTests {
 
 	[Fact]
 	public void VehiclesDriveRespawnAndWakeNearTheHero () {
-		GameManager game = Run(26);
+		GameManager game = Run(9);
 		VehicleLane lane = Sections()[0].lanes[0];
 		BP_Vehicle first = lane.vehicleList.OrderByDescending(v => v.transform.position.x * lane.direction.x).First();
 		Vector3 from = first.transform.position;
@@ -139,7 +139,7 @@ public class PlayTests {
 
 	[Fact]
 	public void TheMysteryBoxBurstsIntoCoins () {
-		GameManager game = Run(2);
+		GameManager game = Run(1);
 		GameObject box = PowerupManager.instance.mysteryBox;
 		Play.Do("swipe up");
 		Play.Until(() => game.lanesCrossed == 3);
@@ -181,12 +181,17 @@ public class PlayTests {
 	public void EveryTenthSectionIsSpecialAndTheFifthBehindIsFreed () {
 		GameManager game = Run(1);
 		BP_Section tenth = null;
-		for (int n = 1; n <= 21; n++) {
+		for (int n = 1; n <= 30; n++) {
 			game.CrossLane();
 			BP_Section[] live = Sections();
-			Assert.DoesNotContain(live, s => s.sectionNumber == n - 5);
+			// Each live section once, from four behind to three ahead; each lane ahead has vehicles in its row.
+			int first = Math.Max(n - 4, 0);
+			Assert.Equal(Enumerable.Range(first, Math.Max(n + 3, 4) - first + 1), live.Select(s => s.sectionNumber));
+			Assert.All(live.Where(s => s.sectionNumber > n).SelectMany(s => s.lanes), l => {
+				Assert.NotEmpty(l.vehicleList);
+				Assert.All(l.vehicleList, v => Assert.Equal(l.transform.position.z, v.transform.position.z, 2));
+			});
 			Assert.All(live, s => Assert.Equal(s.sectionNumber > 0 && s.sectionNumber % 10 == 0, s.isSpecial));
-			Assert.Equal(Math.Max(n + 3, 4), live.Max(s => s.sectionNumber));
 			tenth = tenth ?? live.FirstOrDefault(s => s.sectionNumber == 10);
 			Assert.Equal(n >= 7 && n < 15, tenth != null && tenth.gameObject.activeSelf && tenth.sectionNumber == 10);
 		}
