@@ -108,13 +108,13 @@ public class StoreManager : MonoBehaviour {
 			parent = GameObject.FindGameObjectWithTag("UI").transform;
 		}
 		
-		// The status element is created once and reused for every later message.
+		// The status element is created once and reused, placed anew, for every later message.
 		if(storeStatusElement == null){
 		    storeStatusElement = GameObject.Instantiate(storeStatus).GetComponent<StoreStatus>();
-            // Passing false keeps the prefab's layout values instead of its world position.
-            storeStatusElement.transform.SetParent(parent, false);
-            storeStatusElement.transform.SetAsLastSibling();
 		}
+        // Passing false keeps the prefab's layout values instead of its world position.
+        storeStatusElement.transform.SetParent(parent, false);
+        storeStatusElement.transform.SetAsLastSibling();
 
 		storeStatusElement.Setup(msg, isError);
 		storeStatusElement.gameObject.SetActive(true);

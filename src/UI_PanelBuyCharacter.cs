@@ -17,13 +17,17 @@ public class UI_PanelBuyCharacter : MonoBehaviour
 
     void OnEnable()
     {
-        // These handlers are removed in OnLoadLevel rather than in OnDisable, so they stay
-        // attached while the panel is hidden.
+        // These handlers are removed in OnDisable (and OnLoadLevel), so a hidden panel ignores them.
         StoreManager.instance.onItemPurchased += onItemPurchased;
         GameSettings.instance.onDataloaded += onDataLoaded;
         GameSettings.instance.onCharacterUnlock += onCharacterUnlock;
         SetPanelData();
         UIManagerPlayerSelect.instance.onLoadLevelHandler += OnLoadLevel;
+    }
+
+    void OnDisable()
+    {
+        OnLoadLevel();
     }
 
     void OnLoadLevel()

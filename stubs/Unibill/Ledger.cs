@@ -1,10 +1,30 @@
-// Stands in for Unibill's currency and purchase records: an in-memory ledger.
+// Stands in for Unibill's currency and purchase records: a ledger kept in a file, as a store keeps it on the device.
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
 
 namespace Unibill.Impl {
 	public class Ledger {
-		readonly Dictionary<string, decimal> balances = new Dictionary<string, decimal> { { "coins", 0m }, { "lives", 0m } };
-		readonly Dictionary<string, int> purchases = new Dictionary<string, int>();
+		[JsonProperty] Dictionary<string, decimal> balances = new Dictionary<string, decimal> { { "coins", 0m }, { "lives", 0m } };
+		[JsonProperty] Dictionary<string, int> purchases = new Dictionary<string, int>();
+		string file;
+
+		// The ledger in the file, or a new one there; each change is written back to it.
+		public static Ledger Open(string file) {
+			Ledger ledger = File.Exists(file) ? JsonConvert.DeserializeObject<Ledger>(File.ReadAllText(file)) : new Ledger();
+			ledger.file = file;
+			// JSON writes 15 as 15.0; dividing by one drops the trailing zero again.
+			foreach (string currency in new List<string>(ledger.balances.Keys)) {
+				ledger.balances[currency] /= 1.000000000000000000000000000000000m;
+			}
+			return ledger;
+		}
+
+		void Save() {
+			if (file != null) {
+				File.WriteAllText(file, JsonConvert.SerializeObject(this));
+			}
+		}
 
 		// An unknown currency throws KeyNotFoundException.
 		public decimal GetBalance(string currency) {
@@ -13,6 +33,7 @@ namespace Unibill.Impl {
 
 		public void Credit(string currency, decimal amount) {
 			balances[currency] = GetBalance(currency) + amount;
+			Save();
 		}
 
 		// Refuses, changing nothing, when the balance is short.
@@ -21,6 +42,7 @@ namespace Unibill.Impl {
 				return false;
 			}
 			balances[currency] -= amount;
+			Save();
 			return true;
 		}
 
@@ -32,6 +54,7 @@ namespace Unibill.Impl {
 
 		public void RecordPurchase(string id) {
 			purchases[id] = GetPurchaseCount(id) + 1;
+			Save();
 		}
 	}
 }

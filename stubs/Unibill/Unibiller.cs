@@ -1,4 +1,4 @@
-// Stands in for Unibill's Unibiller: catalogue from Resources, in-memory ledger, and no payment (every purchase fails).
+// Stands in for Unibill's Unibiller: catalogue from Resources, a ledger in the save folder, and no payment (every purchase fails).
 using System;
 using System.Linq;
 using Newtonsoft.Json;
@@ -25,13 +25,15 @@ public static class Unibiller {
 		get { return items.Where(i => !i.consumable).ToArray(); }
 	}
 
-	// Loads the catalogue, Resources/<catalogue>.json ("unibill" when null), then raises onBillerReady.
+	// Loads the catalogue, Resources/<catalogue>.json ("unibill" when null), and the ledger in the save
+	// folder, then raises onBillerReady.
 	public static void Initialise(string catalogue = null) {
 		TextAsset asset = Resources.Load(catalogue ?? "unibill") as TextAsset;
 		if (asset == null) {
 			throw new InvalidOperationException("Billing catalogue not found in Resources: " + (catalogue ?? "unibill"));
 		}
 		items = JsonConvert.DeserializeObject<PurchasableItem[]>(asset.text);
+		ledger = Ledger.Open(System.IO.Path.Combine(Application.persistentDataPath, "ledger.json"));
 		Initialised = true;
 		Engine.Report("Billing ready: " + items.Length + " products");
 		if (onBillerReady != null) {

@@ -23,12 +23,14 @@ public class MenuTests {
 		Assert.True(File.Exists(Path.Combine(Play.dataPath, "savedata.lol")));
 		Assert.Equal(1, Save.timesStarted);
 		Play.Do("wait 0.5", "click Settings", "toggle Music off");
+		StoreManager.instance.CreditRewardCoins();
 
 		Play.Start(1, Play.dataPath);
 		Play.Do("wait 0.5");
 		Assert.Equal("Select Player", Engine.loadedScene);
 		Assert.Equal(2, Save.timesStarted);
 		Assert.False(Save.settings.music);
+		Assert.Equal(("15", "5"), (Label("Coins"), Label("Lives")));
 		Assert.Empty(Engine.errors);
 	}
 
@@ -157,7 +159,8 @@ public class MenuTests {
 	[Fact]
 	public void J6_PurchaseFailsUnpaidAndRestoreFindsNothing () {
 		Play.Start();
-		Play.Do("wait 0.5", "click Max", "click Buy");
+		// The store's banner comes first, in the store window; the failed Buy after it shows its own.
+		Play.Do("wait 0.5", "click Store", "click Lives25", "click CloseStore", "click Max", "click Buy");
 		Assert.Contains(Engine.reports, r => r.StartsWith("Purchase failed: " + Max));
 		Assert.Equal("Purchase failed", Label("Status"));
 		Assert.Equal(Color.red, Play.Find<StoreStatus>().background.color);
@@ -174,6 +177,9 @@ public class MenuTests {
 
 		Play.Do("click CloseStore", "click RestorePurchases");
 		Assert.True(Unlocked(Ab));
+		// The buy panel, hidden by then, neither opens nor selects the locked character it showed.
+		Assert.False(Shown("BuyPanel"));
+		Assert.Equal(Jimmy, Save.selectedCharacter);
 		Assert.Empty(Engine.errors);
 	}
 
