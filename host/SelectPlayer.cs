@@ -55,12 +55,14 @@ static partial class Scenes {
 		Make.Button("Enable", rankings.transform, rankings, "OnClickEnable");
 		Make.Button("Disable", rankings.transform, rankings, "OnClickDisable");
 
-		// The close prompt, opened by its button (SetActive(true)); cancelling destroys it.
-		UI_CloseApp prompt = Make.UI<UI_CloseApp>("ClosePrompt", ui, false);
+		// The close prompt's prefab: cancelling destroys the prompt, so its button opens a new copy each time.
+		GameObject prompt = Make.Prefab("ClosePrompt");
+		prompt.AddComponent<RectTransform>();
+		UI_CloseApp close = prompt.AddComponent<UI_CloseApp>();
 		Make.Label("ClosePromptText", prompt.transform, "Close the game?");
-		Make.Button("Close", prompt.transform, prompt, "OnClose");
-		Make.Button("Back", prompt.transform, prompt, "OnCancel");
-		Push("Exit", ui, prompt.gameObject, "SetActive", true);
+		Make.Button("Close", prompt.transform, close, "OnClose");
+		Make.Button("Back", prompt.transform, close, "OnCancel");
+		Push("Exit", ui, null, null).onClick.AddListener(() => Object.Instantiate(prompt).transform.SetParent(ui, false));
 
 		UITransitionLoadingScreen loading = Make.UI<UITransitionLoadingScreen>("LoadingScreen", ui, false);
 		loading.anim = Make.Anim(loading.gameObject, ("Load", "LoadScene", 1f));
@@ -95,12 +97,13 @@ static partial class Scenes {
 	}
 
 	/// <summary>A push button with its label: pressed, the label moves down; a click sounds, then calls the method.</summary>
-	static void Push (string name, Transform parent, Object target, string method, bool argument = false) {
+	static Button Push (string name, Transform parent, Object target, string method) {
 		Button b = Make.Button(name, parent, null, null);
 		b.gameObject.AddComponent<UI_Push_Button>();
 		b.onClick.AddPersistentListener(b.gameObject.AddComponent<ButtonSound>(), "PlaySound");
-		b.onClick.AddPersistentListener(target, method, argument);
+		b.onClick.AddPersistentListener(target, method);
 		Make.Label(name + "Label", b.transform, name);
+		return b;
 	}
 
 	/// <summary>A text tap element: colours on press, clicks on release, and calls its method on a tap.</summary>

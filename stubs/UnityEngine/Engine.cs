@@ -76,14 +76,20 @@ namespace UnityEngine {
 		}
 
 		/// <summary>
-		/// Unloads the scene (all but the objects kept by DontDestroyOnLoad), builds the named one
-		/// whole through the host, then runs Awake and OnEnable object by object.
+		/// Unloads the scene (all but the objects kept by DontDestroyOnLoad): OnDisable to each of its
+		/// scripts while all are still there, then destroys them. Builds the named scene whole
+		/// through the host, then runs Awake and OnEnable object by object.
 		/// </summary>
 		public static void LoadScene (string name) {
-			foreach (GameObject go in objects.ToArray()) {
-				if (go.transform.m_Parent == null && !go.m_DontDestroy && !go.m_Destroyed) {
-					DestroyNow(go);
+			GameObject[] unloaded = objects.Where(go => go.transform.m_Parent == null && !go.m_DontDestroy && !go.m_Destroyed).ToArray();
+			foreach (MonoBehaviour mb in behaviours.ToArray()) {
+				if (mb.m_EnabledState && !mb.m_Destroyed && unloaded.Contains(mb.transform.root.gameObject)) {
+					mb.m_EnabledState = false;
+					Send(mb, "OnDisable", null);
 				}
+			}
+			foreach (GameObject go in unloaded) {
+				DestroyNow(go);
 			}
 			int first = objects.Count;
 			loadedScene = name;

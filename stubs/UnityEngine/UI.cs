@@ -29,8 +29,6 @@ namespace UnityEngine.Events {
 	public class PersistentCall {
 		public Object target;
 		public string methodName;
-		/// <summary>The argument the scene sets for a method taking a bool.</summary>
-		public bool boolArgument;
 	}
 
 	[Serializable]
@@ -38,14 +36,14 @@ namespace UnityEngine.Events {
 		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
 		/// <summary>Adds a call as the scene would hold it; copies of the scene call their own targets.</summary>
-		public void AddPersistentListener (Object target, string methodName, bool boolArgument = false) {
-			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, boolArgument = boolArgument });
+		public void AddPersistentListener (Object target, string methodName) {
+			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
 		}
 
 		protected void InvokePersistent (object arg) {
 			foreach (PersistentCall call in m_PersistentCalls.ToArray()) {
 				if (call.target != null) {
-					Engine.Send(call.target, call.methodName, arg ?? (call.boolArgument ? (object)true : null));
+					Engine.Send(call.target, call.methodName, arg);
 				}
 			}
 		}

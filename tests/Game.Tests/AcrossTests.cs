@@ -86,14 +86,15 @@ public class AcrossTests {
 	public void J30_ClosePromptFreezesTimeAndSoundUntilCancelledAndCloseQuits () {
 		Play.Start();
 		Play.Do("wait 0.5", "click Exit");
-		Assert.True(Shows("Canvas/ClosePrompt/ClosePromptText: \"Close the game?\""));
+		Assert.True(Shows("Canvas/ClosePrompt(Clone)/ClosePromptText: \"Close the game?\""));
 		Assert.True(Time.timeScale == 0 && AudioListener.pause);
 		Play.Do("click Back");
 		Assert.True(Time.timeScale == 1 && !AudioListener.pause);
-		Assert.Null(Play.Obj("ClosePrompt"));
+		Assert.Null(Play.Obj("ClosePrompt(Clone)"));
 
-		Play.Start();
-		Play.Do("wait 0.5", "click Exit", "click Close");
+		Play.Do("click Exit");
+		Assert.True(Time.timeScale == 0 && AudioListener.pause);
+		Play.Do("click Close");
 		Assert.True(Engine.quit);
 		Assert.Contains("Application quit", Engine.reports);
 		Assert.Empty(Engine.errors);

@@ -164,6 +164,11 @@ public class EndTests {
 	[Fact]
 	public void J24_HomeGoesBackToTheMenuAtNormalTimeScale () {
 		Die();
+		// The road goes on until a river is live: its steps reach GameManager as the scene unloads.
+		for (int i = 0; i < 300 && Play.Find<Section_StepsCreator>() == null; i++) {
+			game.CrossLane();
+		}
+		Assert.NotNull(Play.Find<Section_StepsCreator>());
 		Time.timeScale = 0; // as a frozen game would leave it
 		Play.Do("click Home", "wait 0.1");
 		Assert.Equal(("Select Player", 1f), (Engine.loadedScene, Time.timeScale));
