@@ -77,6 +77,7 @@ public class BP_Vehicle : MonoBehaviour {
 			}
 		}
 		else if(vehicleShadow != null){
+			lowQuality = false;
 			vehicleShadow.SetActive(false);
 		}
 	}

@@ -42,7 +42,7 @@ public class Bullet : MonoBehaviour {
 			playerCheck2.Die();
 			EndBulletLife();
 		}
-		else if(layer == 10 && col.GetInstanceID() != parent.gameObject.GetInstanceID()) 
+		else if(layer == 10 && col.gameObject.GetInstanceID() != parent.gameObject.GetInstanceID()) 
 		{
 			EndBulletLife();
 		}

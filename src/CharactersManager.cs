@@ -45,6 +45,11 @@ public class CharactersManager : MonoBehaviour
 		}
 	}
 
+	void OnDestroy()
+	{
+		Unibiller.onBillerReady -= OnBillerReady;
+	}
+
 	void OnBillerReady(UnibillState State)
 	{
 		if (onCharacterManagerReady!=null) {

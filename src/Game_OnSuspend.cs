@@ -100,6 +100,7 @@ public class Game_OnSuspend : MonoBehaviour {
 		}
 		
 		resetCountdown = false;
+		StopAllCoroutines();
 		StartCoroutine(StartCountdown());
 	}
 	

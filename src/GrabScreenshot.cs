@@ -15,6 +15,10 @@ public class GrabScreenshot : MonoBehaviour {
 	void OnEnable(){
 		GameManager.instance.onGameStateChange += OnGameStateChange;
 	}
+
+	void OnDisable(){
+		GameManager.instance.onGameStateChange -= OnGameStateChange;
+	}
  
 	void Update(){
 

@@ -54,8 +54,8 @@ public class MysteryBox_Coin : MonoBehaviour {
 		rb.AddForce(randomDirection * randomForce + (Vector3.up * randomHeight), ForceMode.Impulse);
 		rb.AddTorque(UnityEngine.Random.insideUnitSphere*20f, ForceMode.Impulse);
 	
-		StartCoroutine(CheckIfFalling());
-		StartCoroutine(CheckForFloor());
+		StartCoroutine("CheckIfFalling");
+		StartCoroutine("CheckForFloor");
 	}
 	
 	void OnTriggerEnter( Collider col ) {

@@ -23,8 +23,13 @@ public class ScorePopups : MonoBehaviour
 
     void OnEnable()
     {
-        // This subscribes on every enable, and the shown code has no matching unsubscribe.
+        // Subscribed while enabled; OnDisable removes it.
         GameManager.instance.onCrossedLane += OnCrossedLane;
+    }
+
+    void OnDisable()
+    {
+        GameManager.instance.onCrossedLane -= OnCrossedLane;
     }
 
     public void PlayVehicleWarningIcon(Vector3 position)

@@ -22,8 +22,13 @@ public class Sel_Character_CoinsUI : MonoBehaviour
 
 	void OnEnable()
 	{
-		// There is no matching unsubscribe, so each enable adds another handler.
+		// Removed again in OnDisable.
 		StoreManager.instance.onBalanceChanged += onBalanceChanged;
+	}
+
+	void OnDisable()
+	{
+		StoreManager.instance.onBalanceChanged -= onBalanceChanged;
 	}
 
 	void onBalanceChanged(decimal amountCoins, decimal amountLives)

@@ -23,14 +23,14 @@ public class UI_PanelGameCenter : MonoBehaviour
     {
         GS = Singleton<GameSettings>.Instance;
         SD = GS.saveData;
-        // If the settings are missing, the panel hides itself, but the SetActive call below can
-        // show it again based on GS.initialized.
+        // If the settings are missing, the panel hides itself and goes no further.
         if ( SD.settings != null )
         { }
         else
         {
             gameObject.SetActive(false);
             Debug.LogError("Savedata settings unavailable!");
+            return;
         }
 
 		// The panel is only visible once GameSettings has finished initialising.
