@@ -47,7 +47,10 @@ public class BP_Section : MonoBehaviour
 	/// </summary>
 	public void OnSpawnSection()
 	{
-		laneCrosser.Reset();
+		if (laneCrosser != null)
+		{
+			laneCrosser.Reset();
+		}
 		CallOnSpawn.Invoke();
 
 		for (int i = 0; i < lanes.Length; i++)

@@ -100,18 +100,17 @@ public class BP_Section_Orig : MonoBehaviour
 			if (direction == Vector3.right)
 			{
 				// Moving right the row is full past endPoint; a vehicle that already sticks out
-				// past it goes back to the pool.
+				// past it is removed through DespawnVehicle.
 				breakOut = totalVehicleRowLength > endPoint.position.x;
 				if (vh.frontPoint.position.x > endPoint.position.x)
 				{
 					breakOut = true;
-					GameManager.instance.vehicleRecycler.FreeObject(vh.gameObject);
+					DespawnVehicle(vh, false);
 				}
 			}
 			else
 			{
-				// The left-moving row mirrors this, and its overflowing vehicle is removed through
-				// DespawnVehicle.
+				// The left-moving row mirrors this.
 				breakOut = totalVehicleRowLength < endPoint.position.x; 
 				if (vh.frontPoint.position.x < endPoint.position.x)
 				{
@@ -175,7 +174,8 @@ public class BP_Section_Orig : MonoBehaviour
 		bool breakOut = false;
 		int s = 0;
 
-		// Stops once the new vehicle lies behind beginPoint, and after at most 21 vehicles.
+		// Each new vehicle goes a random gap behind the row's first one; stops once it lies behind
+		// beginPoint, and after at most 21 vehicles.
 		while (!breakOut)
 		{
 			// See which vehicle is 'first' in the direction of 'removedVehicle'
@@ -189,6 +189,7 @@ public class BP_Section_Orig : MonoBehaviour
 			newVeh.speed = firstVehicleInRow.speed;
 			newVeh.beginPoint = firstVehicleInRow.beginPoint;
 			newVeh.endPoint = firstVehicleInRow.endPoint;
+			newVeh.transform.position = firstVehicleInRow.transform.position - (firstVehicleInRow.rearBumperOffset + newVeh.frontBumperOffset + spawnOffsetDistance) * newVeh.direction;
 
 			spawnedVehicles.Add(newVeh);
 

@@ -218,15 +218,15 @@ public class GameSettings : MonoBehaviour
 	private GameSaveData LoadSaveData()
 	{
 		string asText = string.Empty;
-		// A missing, unreadable or undecryptable file falls back to a fresh GameSaveData,
-		// discarding the old contents.
+		// A missing, unreadable or undecryptable file falls back to the first-run save in
+		// Resources, discarding the old contents.
 		try {
 			asText = System.IO.File.ReadAllText(Application.persistentDataPath + "/savedata.lol");
 			asText = AesEncryptor.DecryptString(asText);
 		} catch(System.Exception e) {
 			Debug.Log("OOPS " + e.Message);
 			// create new file
-			asText = Newtonsoft.Json.JsonConvert.SerializeObject(new GameSaveData());
+			asText = AesEncryptor.DecryptString((Resources.Load("savedata") as TextAsset).text);
 		}
 
 		// Also assigns the field, so saveData is set even before Awake stores the return value.
@@ -237,6 +237,8 @@ public class GameSettings : MonoBehaviour
 	
 	private void DataLoaded(GameSaveData data)
 	{
+		// Once per launch: later raises of onDataloaded (an unlock) leave the count alone.
+		onDataloaded -= DataLoaded;
 		data.timesStarted++;
 		WriteSaveData ();
 	}

@@ -34,6 +34,7 @@ public class Section_Stomper : MonoBehaviour
 			stompers[i].gameObject.SetActive(true);
 			stompers[i].SetStomperPosition();
 		}
+		stopped = false;
 	}
 
 	public void StopStompers()

@@ -25,7 +25,7 @@ public class Sel_Character : MonoBehaviour
 	bool isUnlocked;
 
 	/// <summary>
-	/// Handlers are removed only in onLoadLevel, so leaving the screen any other way keeps them
+	/// Handlers are removed in onLoadLevel and OnDisable, so however the screen is left none stays
 	/// subscribed.
 	/// </summary>
 	void OnEnable()
@@ -34,6 +34,11 @@ public class Sel_Character : MonoBehaviour
 		GameSettings.instance.onPlayerSelected += onPlayerSelected;
 		GameSettings.instance.onCharacterUnlock += onCharacterUnlock;
 		playerSelectManager.onLoadLevelHandler += onLoadLevel;
+	}
+
+	void OnDisable()
+	{
+		onLoadLevel();
 	}
 
 	void onLoadLevel()

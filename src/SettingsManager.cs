@@ -62,9 +62,12 @@ public class SettingsManager : MonoBehaviour {
 		if(settings != null){
 			primaryLight.shadows = LightShadows.None;
 		    QualitySettings.SetQualityLevel(3, true);
-            secondaryLight.enabled = false;
-		    // Unlike Awake, this path does not check secondaryLight or playerProjector for null.
-		    playerProjector.gameObject.SetActive(true);
+            if(secondaryLight != null){
+                secondaryLight.enabled = false;
+            }
+		    if(playerProjector != null){
+		        playerProjector.gameObject.SetActive(true);
+		    }
 
 		    if(onSwitchQuality != null)
 				onSwitchQuality(3);

@@ -45,6 +45,12 @@ public class AcrossTests {
 		Assert.Equal(LightShadows.None, SettingsManager.instance.primaryLight.shadows);
 		Play.Do("framelength 0.05", "wait 9");
 		Assert.Null(Play.Obj("LowPerformance"));
+		// A scene with no fill light or projector still switches and saves.
+		GameSettings.instance.SetLowQuality(false);
+		SettingsManager.instance.secondaryLight = null;
+		SettingsManager.instance.playerProjector = null;
+		SettingsManager.instance.ChangeToLowQuality();
+		Assert.True(GameSettings.instance.saveData.settings.lowQuality);
 		Assert.Empty(Engine.errors);
 	}
 

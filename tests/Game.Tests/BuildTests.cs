@@ -59,9 +59,12 @@ public class BuildTests {
 		File.WriteAllText(file, "not a save");
 		Play.Start(1, Play.dataPath);
 		save = GameSettings.instance.saveData;
-		Assert.Null(save.characters);
+		// An unreadable save starts again from the first-run save.
+		Assert.Equal(new[] { true, false, false, false }, save.characters.Select(c => c.unlocked));
 		Assert.Equal((0, 1), (save.bestScore, save.timesStarted));
 		Assert.Contains("\"timesStarted\":1", AvoEx.AesEncryptor.DecryptString(File.ReadAllText(file)));
+		Play.Do("wait 0.5");
+		Assert.Empty(Engine.errors);
 	}
 
 	[Fact]

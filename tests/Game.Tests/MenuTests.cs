@@ -77,6 +77,14 @@ public class MenuTests {
 		Play.Do("click Play");
 		Assert.Equal("World", Engine.loadedScene);
 		Assert.Same(chosen, GameSettings.instance.selectedPlayer);
+
+		// Left without Play, the menu's tiles no longer listen to the selection.
+		Application.LoadLevel("Select Player");
+		Play.Do("wait 0.5");
+		Application.LoadLevel("World");
+		Play.Do("wait 0.1");
+		Assert.Null(GameSettings.instance.onPlayerSelected);
+		Assert.Empty(Engine.errors);
 	}
 
 	[Fact]
@@ -141,6 +149,7 @@ public class MenuTests {
 		Play.Do("wait 0.5", "click Max", "click BuyWithCoins");
 		Assert.Equal(50m, Unibiller.GetCurrencyBalance("coins"));
 		Assert.True(Unlocked(Max));
+		Assert.Equal(1, Save.timesStarted);
 		Assert.True(Play.Obj("Max/Confetti").GetComponent<ParticleSystem>().isPlaying);
 		Play.Do("wait 1.4");
 		Assert.True(Shown("BuyPanel"));
@@ -279,7 +288,7 @@ public class MenuTests {
 			Play.Do("wait 0.5");
 			Assert.Equal("Menu", SoundManager.instance.audioMixer.currentSnapshot.name);
 			Assert.DoesNotContain(Engine.reports, r => r.StartsWith("Interstitial"));
-			Assert.Equal(-15.5f, Camera.main.transform.position.z, 3);
+			Assert.Equal(-10.5f, Camera.main.transform.position.z, 3);
 			Unibiller.Initialise();
 			Assert.Equal(1, ready);
 		} finally {

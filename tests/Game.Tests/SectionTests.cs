@@ -59,6 +59,10 @@ public class SectionTests {
 					& (smashed |= Play.Obj("thomperSmash") != null), 10);
 				DieAtThenRevive(stomper.stompers[1].transform.position);
 				Assert.All(stomper.stompers, p => Assert.False(p.gameObject.activeSelf));
+				// Spawned again, then a revive there again stops them again.
+				s.OnSpawnSection();
+				DieAtThenRevive(stomper.stompers[1].transform.position);
+				Assert.All(stomper.stompers, p => Assert.False(p.gameObject.activeSelf));
 			}
 
 			if (s.transform.FindChild("Shooter0") != null) {
@@ -148,6 +152,14 @@ public class SectionTests {
 			// Filled up to the end point: the farthest front is short of it by less than one more vehicle.
 			float reach = (row.Last().frontPoint.position.x - begin.position.x) * Math.Sign(toEnd);
 			Assert.InRange(reach, Mathf.Abs(toEnd) - 12.5f, Mathf.Abs(toEnd) + 0.5f);
+
+			// The front vehicle despawned with respawn: one new vehicle, a gap behind the row's start.
+			legacy.DespawnVehicle(row.Last(), true);
+			BP_Vehicle[] now = GameManager.instance.vehicleRecycler.getActive.Select(v => v.GetComponent<BP_Vehicle>()).Where(v => v.beginPoint == begin).ToArray();
+			BP_Vehicle rear = now.OrderBy(v => (v.transform.position.x - begin.position.x) * Math.Sign(toEnd)).First();
+			Assert.Equal(row.Length, now.Length);
+			Assert.Equal(begin.position.z, rear.transform.position.z, 2);
+			Assert.InRange((begin.position.x - rear.transform.position.x) * Math.Sign(toEnd), 2.4f, 13f);
 		}
 		Assert.Empty(Engine.errors);
 	}
