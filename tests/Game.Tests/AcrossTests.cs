@@ -1,4 +1,4 @@
-// Across the game (J28-J31) through the host's commands: low performance, sound, the close prompt
+// Across the game through the host's commands: low performance, sound, the close prompt
 // and the buttons.
 using System;
 using System.Linq;
@@ -27,7 +27,7 @@ public class AcrossTests {
 	}
 
 	[Fact]
-	public void J28_SlowFramesOfferLowQualityWhichIsSavedAndThenNotOfferedAgain () {
+	public void SlowFramesOfferLowQualityWhichIsSavedAndThenNotOfferedAgain () {
 		GameManager game = Run(1);
 		Play.Do("framelength 0.05", "wait 9");
 		Assert.True(Shows("Canvas/LowPerformance/LowQuality [button]"));
@@ -55,7 +55,7 @@ public class AcrossTests {
 	}
 
 	[Fact]
-	public void J29_FivePooledSoundsSnapshotsByStateAndDeathMusic () {
+	public void FivePooledSoundsSnapshotsByStateAndDeathMusic () {
 		GameManager game = Run(9);
 		Assert.Equal(5, Pool().Count(s => s.GetComponent<AudioObject>() != null));
 		Assert.Equal("Game", SoundManager.instance.audioMixer.currentSnapshot.name);
@@ -89,7 +89,7 @@ public class AcrossTests {
 	}
 
 	[Fact]
-	public void J30_ClosePromptFreezesTimeAndSoundUntilCancelledAndCloseQuits () {
+	public void ClosePromptFreezesTimeAndSoundUntilCancelledAndCloseQuits () {
 		Play.Start();
 		Play.Do("wait 0.5", "click Exit");
 		Assert.True(Shows("Canvas/ClosePrompt(Clone)/ClosePromptText: \"Close the game?\""));
@@ -107,7 +107,7 @@ public class AcrossTests {
 	}
 
 	[Fact]
-	public void J31_PushButtonsSinkTheirLabelsClicksSoundAndTapElementsHover () {
+	public void PushButtonsSinkTheirLabelsClicksSoundAndTapElementsHover () {
 		Play.Start();
 		Play.Do("wait 0.5");
 		Transform label = Play.Obj("StoreLabel").transform;

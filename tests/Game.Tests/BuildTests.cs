@@ -1,4 +1,4 @@
-// Rules the jobs rest on: the object pool, the encrypted save, and the coin price of a character.
+// Rules the game rests on: the object pool, the encrypted save, and the coin price of a character.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The end of a run (J19-J27) through the host's commands, then the rules those jobs rest on: the
+// The end of a run through the host's commands, then the rules it rests on: the
 // reward cooldowns, the rate prompt's conditions, the share messages, the pause's resume rule and
 // the death panel's figures.
 using System;
@@ -44,7 +44,7 @@ public class EndTests {
 	}
 
 	[Fact]
-	public void J19_AVehicleEndsTheRunOnceAndTheDeathPanelShowsItsFigures () {
+	public void AVehicleEndsTheRunOnceAndTheDeathPanelShowsItsFigures () {
 		Run(1);
 		Save.settings.rankings = true;
 		NPBinding.GameServices.LocalUser.Authenticate(null);
@@ -77,7 +77,7 @@ public class EndTests {
 	}
 
 	[Fact]
-	public void J20_ReviveSpendsALifeAndRespawnsBlinkingOnAClearedSection () {
+	public void ReviveSpendsALifeAndRespawnsBlinkingOnAClearedSection () {
 		Die();
 		Renderer body = game.player.playerMesh.GetComponent<Renderer>();
 		Play.Do("click Revive");
@@ -95,7 +95,7 @@ public class EndTests {
 	}
 
 	[Fact]
-	public void J21_WithNoLivesTheRewardRevivesOnceASessionAndTheStoreSellsLives () {
+	public void WithNoLivesTheRewardRevivesOnceASessionAndTheStoreSellsLives () {
 		Die();
 		Unibiller.DebitBalance("lives", 5);
 		Play.Do("click Revive", "offline", "click FreeRevive");
@@ -114,7 +114,7 @@ public class EndTests {
 	}
 
 	[Fact]
-	public void J22_FreeCoinsAddFifteenAndGreyTheButtonForTheCooldown () {
+	public void FreeCoinsAddFifteenAndGreyTheButtonForTheCooldown () {
 		Die();
 		decimal coins = Unibiller.GetCurrencyBalance("coins");
 		Play.Do("click FreeCoins");
@@ -128,7 +128,7 @@ public class EndTests {
 	}
 
 	[Fact]
-	public void J23_TryAgainLoadsANewRoadAndTheHeroCanMove () {
+	public void TryAgainLoadsANewRoadAndTheHeroCanMove () {
 		Die();
 		// The old road goes on to its special section 10.
 		for (int i = 0; i < 6; i++) {
@@ -162,7 +162,7 @@ public class EndTests {
 	}
 
 	[Fact]
-	public void J24_HomeGoesBackToTheMenuAtNormalTimeScale () {
+	public void HomeGoesBackToTheMenuAtNormalTimeScale () {
 		Die();
 		// The road goes on until a river is live: its steps reach GameManager as the scene unloads.
 		for (int i = 0; i < 300 && Play.Find<Section_StepsCreator>() == null; i++) {
@@ -176,7 +176,7 @@ public class EndTests {
 	}
 
 	[Fact]
-	public void J25_PauseFreezesTimeOnlyWhileMovingAndATapCountsDownToResume () {
+	public void PauseFreezesTimeOnlyWhileMovingAndATapCountsDownToResume () {
 		Run();
 		Play.Do("click Pause", "focus lost");
 		Assert.Equal((GameManager.GameStates.Active, 1f), (game.currentGameState, Time.timeScale));
@@ -195,7 +195,7 @@ public class EndTests {
 	}
 
 	[Fact]
-	public void J26_TheTenthPlayAsksForARatingAndSavesTheChoice () {
+	public void TheTenthPlayAsksForARatingAndSavesTheChoice () {
 		Die(0, 9);
 		Play.Do("wait 0.6");
 		Assert.Equal(new[] { "Rate it now", "Remind me later", "No, thanks" }, NPBinding.UI.PendingDialog.Buttons);
@@ -207,7 +207,7 @@ public class EndTests {
 	}
 
 	[Fact]
-	public void J27_ShareSendsTheScoreMessageWithSoundMutedWhileOpen () {
+	public void ShareSendsTheScoreMessageWithSoundMutedWhileOpen () {
 		Die(1);
 		Play.Do("click Share");
 		Assert.Equal("2! My new best score in Road Run 2. Can you beat me? #roadrun2", NPBinding.Sharing.PendingShare.Text);

@@ -1,4 +1,4 @@
-// The menu jobs J1 to J10 through the host, then the rules they rest on: the character fallback,
+// The menu through the host, then the rules it rests on: the character fallback,
 // the buy panel's button states, and the store's outcomes with the billing stand-in.
 using System.IO;
 using System.Linq;
@@ -16,7 +16,7 @@ public class MenuTests {
 	static bool Unlocked (string id) { return GameSettings.instance.isCharacterUnlocked(id); }
 
 	[Fact]
-	public void J1_LaunchOpensTheMenuAndASecondLaunchKeepsProgress () {
+	public void LaunchOpensTheMenuAndASecondLaunchKeepsProgress () {
 		Play.Start();
 		Assert.Equal("Select Player", Engine.loadedScene);
 		Assert.Contains("Billing ready: 7 products", Engine.reports);
@@ -35,7 +35,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J2_FirstStartGivesFiveLivesOnceAndAsksForRankings () {
+	public void FirstStartGivesFiveLivesOnceAndAsksForRankings () {
 		Play.Start();
 		Assert.Equal(("5", "0"), (Label("Lives"), Label("Coins")));
 		Unibiller.CreditBalance("coins", 135);
@@ -58,7 +58,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J3_TapOnAnUnlockedCharacterSelectsItThenPlayLoadsWorld () {
+	public void TapOnAnUnlockedCharacterSelectsItThenPlayLoadsWorld () {
 		Play.Start();
 		Unibiller.CreditBalance("coins", 100);
 		Play.Do("wait 0.5", "click Max", "click BuyWithCoins", "wait 2", "click Jimmy", "wait 0.5", "click Max");
@@ -107,7 +107,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J4_LockedCharacterOpensTheBuyPanelUntilLeftAlone () {
+	public void LockedCharacterOpensTheBuyPanelUntilLeftAlone () {
 		Play.Start();
 		Play.Do("wait 0.5", "click Lola");
 		Assert.Equal(("Lola", "$0.99"), (Label("CharacterName"), Label("CharacterPrice")));
@@ -143,7 +143,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J5_BuyingWithCoinsTakesAHundredAndUnlocks () {
+	public void BuyingWithCoinsTakesAHundredAndUnlocks () {
 		Play.Start();
 		Unibiller.CreditBalance("coins", 150);
 		Play.Do("wait 0.5", "click Max", "click BuyWithCoins");
@@ -166,7 +166,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J6_PurchaseFailsUnpaidAndRestoreFindsNothing () {
+	public void PurchaseFailsUnpaidAndRestoreFindsNothing () {
 		Play.Start();
 		// The store's banner comes first, in the store window; the failed Buy after it shows its own.
 		Play.Do("wait 0.5", "click Store", "click Lives25", "click CloseStore", "click Max", "click Buy");
@@ -217,7 +217,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J7_StoreShowsItsItemsOrTheNoConnectionPanel () {
+	public void StoreShowsItsItemsOrTheNoConnectionPanel () {
 		Play.Start();
 		var screen = Play.Do("wait 0.5", "click Store", "screen");
 		foreach (var (item, title, price) in new[] { ("UnlockAll", "Unlock all characters", "$2.99"), ("Lives10", "10 Lives", "$0.99"), ("Lives25", "25 Lives", "$1.99") }) {
@@ -236,7 +236,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J8_SettingsShowTheSaveAndSaveEachToggle () {
+	public void SettingsShowTheSaveAndSaveEachToggle () {
 		Play.Start();
 		Play.Do("wait 0.5", "click Settings");
 		Assert.Equal(new[] { true, true, false, false }, new[] { "Gore", "Music", "LowQuality", "Rankings" }.Select(n => Play.Obj(n).GetComponent<Toggle>().isOn));
@@ -258,7 +258,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J9_RankingsOptInSignsInAndOut () {
+	public void RankingsOptInSignsInAndOut () {
 		Play.Start();
 		Play.Do("wait 0.5");
 		Assert.Equal("Enable Leaderboards to compare your best score?", Label("RankingsText"));
@@ -279,7 +279,7 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void J10_MenuSnapshotNoCrossPromoReadyEventAndNarrowScreens () {
+	public void MenuSnapshotNoCrossPromoReadyEventAndNarrowScreens () {
 		Screen.width = 960;
 		try {
 			Play.Start();

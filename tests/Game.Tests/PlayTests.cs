@@ -1,4 +1,4 @@
-// Play in "World" (J11-J16) through the host's commands, then the rules those jobs rest on.
+// Play in "World" through the host's commands, then the rules it rests on.
 using System;
 using System.Collections.Generic;
 using System.Linq;

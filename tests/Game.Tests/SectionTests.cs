@@ -1,4 +1,4 @@
-// J17 the special sections and J18 the legacy section, in the World scene; the rules of the
+// The special sections and the legacy section, in the World scene; the rules of the
 // river's stepping-stone path.
 using System;
 using System.Collections.Generic;
