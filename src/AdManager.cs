@@ -155,16 +155,16 @@ public class AdManager : MonoBehaviour
 		} else {
             Chartboost.cacheRewardedVideo(CBLocation.locationFromName(zone));
 
-			string netzone = string.Empty;
+			string unityAdsZone = string.Empty;
 
             if (zone == "REWARD_FREECOINS") {
-				netzone = "rewardFreecoins";
+				unityAdsZone = "rewardFreecoins";
 			} else if (zone == "REWARD_REVIVE") {
-				netzone = "rewardRevive";
+				unityAdsZone = "rewardRevive";
 			}
 
 			#if UNITY_ANDROID || UNITY_EDITOR_OSX || UNITY_EDITOR_WIN
-			if (Advertisement.IsReady(netzone))
+			if (Advertisement.IsReady(unityAdsZone))
 			{
 				ShowOptions opt = new ShowOptions();
 
@@ -175,7 +175,7 @@ public class AdManager : MonoBehaviour
 					opt.resultCallback = (ShowResult result) => { CoinRewardCallback(); };
 				}
 
-				Advertisement.Show (netzone, opt);
+				Advertisement.Show (unityAdsZone, opt);
 			}
 			else if((zone.Equals("REWARD_REVIVE") && Chartboost.hasInterstitial(CBLocation.locationFromName("RR_REWARD_IOS_BACKUP_REVIVE"))) || (zone.Equals("REWARD_FREECOINS") && Chartboost.hasInterstitial(CBLocation.locationFromName("RR_REWARD_IOS_BACKUP_FREECOINS")))) {
 			
@@ -304,7 +304,7 @@ public class AdManager : MonoBehaviour
 	{
 		get{
 			if(_instance == null) {
-				_instance = FindObjectOfType<AdManager>() as AdManager;
+				_instance = FindObjectOfType<AdManager>();
 			}
 			return _instance;
 		}

@@ -20,7 +20,7 @@ public class AudioObject : MonoBehaviour
 			name = aClip.name;
 			
 			src.Play();
-			StartCoroutine(PlaySound());
+			StartCoroutine(DisableWhenFinished());
 		}
 	}
 	
@@ -34,14 +34,14 @@ public class AudioObject : MonoBehaviour
 			name = aClip.name;
 			
 			src.Play();
-			StartCoroutine(PlaySound());
+			StartCoroutine(DisableWhenFinished());
 		}
 	}
 	
 	/// <summary>
 	/// Deactivates itself once playback ends, so the object can be used again.
 	/// </summary>
-	IEnumerator PlaySound () {
+	IEnumerator DisableWhenFinished () {
 		while(src.isPlaying) {
 			yield return new WaitForEndOfFrame();
 		}

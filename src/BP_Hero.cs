@@ -74,13 +74,13 @@ public class BP_Hero : MonoBehaviour {
 		Ray innerRay = new Ray(transform.position + Vector3.up * 0.5f, direction);
 		// Layer 10 blocks movement; a hit within half a unit ahead reverses direction instead of
 		// taking the swipe.
-		bool inner = Physics.Raycast(innerRay, 0.5f, (int)Mathf.Pow(2, 10));
+		bool blocked = Physics.Raycast(innerRay, 0.5f, (int)Mathf.Pow(2, 10));
 
 		if(isAlive && GameManager.instance.playerCanStartMoving)
 		{
 			
 			// swipe first
-			if(!inner)
+			if(!blocked)
 			{
 				// not blocked
 				if(swipeDirection != Vector3.zero)
@@ -169,10 +169,10 @@ public class BP_Hero : MonoBehaviour {
 			}
 			
 			// Maps x across -14 to 14 into -1 to 1 for the curve; for example x = 7 gives 0.5.
-			float z = Mathf.Clamp(hero.transform.position.x / 14f, -1f, 1f);
+			float normalizedX = Mathf.Clamp(hero.transform.position.x / 14f, -1f, 1f);
 			
 			
-			Vector3 cameraPos = new Vector3(1f * cameraXCurve.Evaluate(z) * cameraXmovement, Camera.main.transform.localPosition.y, Camera.main.transform.localPosition.z);
+			Vector3 cameraPos = new Vector3(cameraXCurve.Evaluate(normalizedX) * cameraXmovement, Camera.main.transform.localPosition.y, Camera.main.transform.localPosition.z);
 			
 			cameraBoom.transform.position   = Vector3.Slerp(cameraBoom.transform.position, Vector3.forward * maxCameraDepth, 3f * Time.deltaTime);
 			
@@ -209,9 +209,9 @@ public class BP_Hero : MonoBehaviour {
 	/// Returns the nearest hit distance on the given layer along the ray, or 999 if there is none.
 	/// </summary>
 	float layerDistance (Vector3 position, Vector3 direction, float dist, int layer) {
-		Ray frontRay = new Ray(position, direction);
+		Ray ray = new Ray(position, direction);
 		
-		RaycastHit[] hits = Physics.RaycastAll(frontRay, dist, 1 << layer);
+		RaycastHit[] hits = Physics.RaycastAll(ray, dist, 1 << layer);
 		
 		float d = 999f;
 		
@@ -247,7 +247,7 @@ public class BP_Hero : MonoBehaviour {
 		}
 
 		if(lastDirection == Vector3.zero && direction == previousDirection) {
-			if(forceDirectionTime + 0.1f < Time.time) {
+			if(forceDirectionTime + Constants.FORCE_DIRECTION_DELAYTIME < Time.time) {
 				this.direction = direction;
 			}
 		}
@@ -356,10 +356,6 @@ public class BP_Hero : MonoBehaviour {
 			GetComponent<SwipeScript>().enabled = true;
 		}
 		
-		if (GetComponent<SwipeScript>() != null) {
-			GetComponent<SwipeScript>().enabled = true;
-		}
-		
 		
 		currentPlayerState = PlayerStates.Static;
 		
@@ -390,10 +386,6 @@ public class BP_Hero : MonoBehaviour {
 		isAlive = false;
 		
 		speed = 0f;
-		
-		if (GetComponent<SwipeScript>() != null) {
-			GetComponent<SwipeScript>().enabled = false;
-		}
 		
 		if (GetComponent<SwipeScript>() != null) {
 			GetComponent<SwipeScript>().enabled = false;

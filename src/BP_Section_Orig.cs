@@ -13,7 +13,7 @@ public class BP_Section_Orig : MonoBehaviour
 
 	public LaneCrosser laneCrosser;
 
-	private float totalVehicleRowLength;
+	private float lastFrontX;
 	private float vehicleSpeed;
 
 	private List<BP_Vehicle> spawnedVehicles = new List<BP_Vehicle>();
@@ -80,11 +80,11 @@ public class BP_Section_Orig : MonoBehaviour
 			{
 				// Each later vehicle is placed from the previous vehicle's front point plus its
 				// rear-bumper offset and a random gap multiplied by direction.x.
-				veh.transform.position = new Vector3(totalVehicleRowLength + vh.rearBumperOffset + spawnOffsetDistance * direction.x, transformPoint.transform.position.y, transformPoint.transform.position.z);
+				veh.transform.position = new Vector3(lastFrontX + vh.rearBumperOffset + spawnOffsetDistance * direction.x, transformPoint.transform.position.y, transformPoint.transform.position.z);
 			}
 
 			// Remembers this vehicle's front x as the start for the next one.
-			totalVehicleRowLength = vh.frontPoint.position.x;
+			lastFrontX = vh.frontPoint.position.x;
 
 			s++;
 
@@ -92,7 +92,7 @@ public class BP_Section_Orig : MonoBehaviour
 			if (s > 100)
 			{
 				Debug.LogError ("Failed, got stuck in a while loop.");
-				Debug.LogError(totalVehicleRowLength + " - " + endPoint.position.x);
+				Debug.LogError(lastFrontX + " - " + endPoint.position.x);
 				break;
 			}
 
@@ -101,7 +101,7 @@ public class BP_Section_Orig : MonoBehaviour
 			{
 				// Moving right the row is full past endPoint; a vehicle that already sticks out
 				// past it is removed through DespawnVehicle.
-				breakOut = totalVehicleRowLength > endPoint.position.x;
+				breakOut = lastFrontX > endPoint.position.x;
 				if (vh.frontPoint.position.x > endPoint.position.x)
 				{
 					breakOut = true;
@@ -111,7 +111,7 @@ public class BP_Section_Orig : MonoBehaviour
 			else
 			{
 				// The left-moving row mirrors this.
-				breakOut = totalVehicleRowLength < endPoint.position.x; 
+				breakOut = lastFrontX < endPoint.position.x; 
 				if (vh.frontPoint.position.x < endPoint.position.x)
 				{
 					breakOut = true;

@@ -203,7 +203,7 @@ public class BP_Vehicle : MonoBehaviour {
 	}
 	
 	public void SetPosition (Vector3 attachPoint) {
-		transform.position = new Vector3(attachPoint.x, attachPoint.y, attachPoint.z);
+		transform.position = attachPoint;
 	}
 
 		

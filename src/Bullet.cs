@@ -29,17 +29,17 @@ public class Bullet : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter (Collider col) {
-		Section_Part_ShootoutPerson playerCheck = col.GetComponent<Section_Part_ShootoutPerson>();
-		BP_Hero playerCheck2 = col.GetComponent<BP_Hero>();
+		Section_Part_ShootoutPerson shooter = col.GetComponent<Section_Part_ShootoutPerson>();
+		BP_Hero hero = col.GetComponent<BP_Hero>();
 		
 		int layer = col.gameObject.layer;
 		
-		if(playerCheck != null)
+		if(shooter != null)
 		{
 			EndBulletLife();
 		}
-		else if(playerCheck2 != null) {
-			playerCheck2.Die();
+		else if(hero != null) {
+			hero.Die();
 			EndBulletLife();
 		}
 		else if(layer == 10 && col.gameObject.GetInstanceID() != parent.gameObject.GetInstanceID()) 

@@ -23,7 +23,7 @@ public class CharactersManager : MonoBehaviour
 	{
 		get{
 			if(_instance == null) {
-				_instance = FindObjectOfType<CharactersManager>() as CharactersManager;
+				_instance = FindObjectOfType<CharactersManager>();
 			}
 			return _instance;
 		}

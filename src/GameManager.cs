@@ -65,9 +65,9 @@ public class GameManager : MonoBehaviour
 			// in a leap year the same calendar date gives the same day number, so 25 and 26
 			// December still match.
 			System.DateTime Christmas = new System.DateTime(System.DateTime.UtcNow.Year, 12, 25);
-			System.DateTime XmasDayUtc = new System.DateTime(System.DateTime.UtcNow.Year, 12, 26);
+			System.DateTime dayAfterChristmas = new System.DateTime(System.DateTime.UtcNow.Year, 12, 26);
 
-			return System.DateTime.Today.DayOfYear == Christmas.DayOfYear || System.DateTime.Today.DayOfYear == XmasDayUtc.DayOfYear;
+			return System.DateTime.Today.DayOfYear == Christmas.DayOfYear || System.DateTime.Today.DayOfYear == dayAfterChristmas.DayOfYear;
 		}
 	}
 
@@ -82,7 +82,7 @@ public class GameManager : MonoBehaviour
 		}
 
 		GameSettings.instance.onDataloaded += OnDataLoaded;
-		// fake recycling on start to avoid gargabe collection later
+		// fake recycling on start to avoid garbage collection later
 		vehicleRecycler = new ObjectRecycler( vehiclePrefabs, 40);
 
 		snowParticles.SetActive(isChristmas);
@@ -315,7 +315,7 @@ public class GameManager : MonoBehaviour
 	{
 		get{
 			if(_instance == null) {
-				_instance = FindObjectOfType<GameManager>() as GameManager;
+				_instance = FindObjectOfType<GameManager>();
 			}
 			return _instance;
 		}

@@ -322,7 +322,7 @@ public class GameSettings : MonoBehaviour
 	{
 		get{
 			if(_instance == null) {
-				_instance = FindObjectOfType<GameSettings>() as GameSettings;
+				_instance = FindObjectOfType<GameSettings>();
 			}
 			return _instance;
 		}

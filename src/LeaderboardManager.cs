@@ -136,7 +136,7 @@ public class LeaderboardManager : MonoBehaviour
 	{
 		get{
 			if(_instance == null) {
-				_instance = FindObjectOfType<LeaderboardManager>() as LeaderboardManager;
+				_instance = FindObjectOfType<LeaderboardManager>();
 			}
 			return _instance;
 		}

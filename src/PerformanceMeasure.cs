@@ -5,7 +5,7 @@ public class PerformanceMeasure : MonoBehaviour {
 	public GameObject UILowPerformancePanel;
 	
 	float deltaTime = 0.0f;
-	int lowPerformance = 0;
+	int slowFrameCount = 0;
 	bool changedToLowerSettings = false;
 	
     void Update()
@@ -19,9 +19,9 @@ public class PerformanceMeasure : MonoBehaviour {
         if(!changedToLowerSettings) {
         	// After 150 frames below 30 fps, counted in total and not in a row, this fires once.
         	// The panel shows only if low quality is off.
-        	if(fps < 30 && lowPerformance < 150) {
-				lowPerformance++;
-			} else if(lowPerformance >= 150) {
+        	if(fps < 30 && slowFrameCount < 150) {
+				slowFrameCount++;
+			} else if(slowFrameCount >= 150) {
 				changedToLowerSettings = true;
 				
         		if(UILowPerformancePanel != null && !GameSettings.instance.saveData.settings.lowQuality) {

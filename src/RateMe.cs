@@ -16,45 +16,44 @@ public class RateMe : MonoBehaviour {
 	}
 
 	public bool ShowRateMe(){
-		bool state = false;
+		bool shown = false;
 		RateMeData rateVars = GameSettings.instance.rateMeData;
 		if(GameSettings.instance.timesPlayed % 10 == 0){
 			if(rateVars.gameVersion != NPBinding.Utility.GetBundleVersion()){
 				if(rateVars.type == GameSettings.RateMeOptions.initial.ToString() && GameSettings.instance.timesPlayed >= 10){
 					DoShowRateMe();
-					state= true;
+					shown = true;
 				}
 				else if(rateVars.type == GameSettings.RateMeOptions.later.ToString() && GameSettings.instance.timesPlayed - rateVars.lastShown >= 20){
 					DoShowRateMe();
-					state = true;
+					shown = true;
 				}
 				else if(rateVars.type == GameSettings.RateMeOptions.no.ToString()){
 					DoShowRateMe();
-					state = true;
+					shown = true;
 				}
 			}
 			else{
 				if(rateVars.type == GameSettings.RateMeOptions.initial.ToString() && GameSettings.instance.timesPlayed >= 10){
 					DoShowRateMe();
-					state= true;
+					shown = true;
 				}
 				else if(rateVars.type == GameSettings.RateMeOptions.later.ToString() && GameSettings.instance.timesPlayed - rateVars.lastShown >= 20){
 					DoShowRateMe();
-					state = true;
+					shown = true;
 				}
 			}
 		}
-		return state;
+		return shown;
 	}
 
 	private void DoShowRateMe(){
-		UI.AlertDialogCompletion onComplete = null;
-		onComplete = (string _buttonName) => {
-			if(_buttonName.Equals("Rate it now")){
+		UI.AlertDialogCompletion onComplete = (string buttonName) => {
+			if(buttonName.Equals("Rate it now")){
 				Application.OpenURL ("market://details?id=com.belnoto.roadrun2.android");
 				GameSettings.instance.SetRateMe(GameSettings.RateMeOptions.rated);
 			}
-			else if(_buttonName.Equals("Remind me later")){
+			else if(buttonName.Equals("Remind me later")){
 				GameSettings.instance.SetRateMe(GameSettings.RateMeOptions.later);
 			}
 			else{

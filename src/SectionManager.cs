@@ -34,7 +34,7 @@ public class SectionManager : MonoBehaviour {
 		GameManager.instance.onRetryGame += OnRetryGame;
 
 		// Overrides any inspector value, so every tenth section number is a special section.
-		specialSectionEvery = 10;
+		specialSectionEvery = Constants.GAMEPLAY_SPECIALSECTIONS_NTH;
 
 
 		if(sectionList.Count > 0)
@@ -56,18 +56,16 @@ public class SectionManager : MonoBehaviour {
 		get {
 			// Throws if no spawned section carries the current lanes-crossed number, because First
 			// is used rather than FirstOrDefault.
-			BP_Section firstChoice = sectionList.Where(item => item.sectionNumber == GameManager.instance.lanesCrossed).First();
-			return firstChoice;
+			return sectionList.Where(item => item.sectionNumber == GameManager.instance.lanesCrossed).First();
 		}
 	}
 
 	public BP_Section[] allSections {
 		get {
-			BP_Section[] sections = sectionList.Where(item => item.gameObject.activeSelf 
+			return sectionList.Where(item => item.gameObject.activeSelf 
 				&& item.wasUsedAsReviveLane
 				&& !(item.sectionNumber == GameManager.instance.lanesCrossed))
 													.ToArray();
-			return sections;
 		}
 	}
 
@@ -132,21 +130,21 @@ public class SectionManager : MonoBehaviour {
 
 	public void FreeAllSections () {
 		// The active sections are freed, then the whole old road leaves sectionList.
-		var g = sectionList.Where(item => item.gameObject.activeSelf == true).ToArray();
+		var activeSections = sectionList.Where(item => item.gameObject.activeSelf == true).ToArray();
 
-		for (int i = 0; i < g.Length; i++)
+		for (int i = 0; i < activeSections.Length; i++)
 		{
-			g[i].OnDespawnSection();
-			sectionRecycler.FreeObject(g[i].gameObject);
+			activeSections[i].OnDespawnSection();
+			sectionRecycler.FreeObject(activeSections[i].gameObject);
 		}
 		sectionList.Clear();
 	}
 
 	public void InitializePreviousReviveLanes () {
-		var pickups = allSections;
-		for (int i = 0; i < pickups.Length; i++)
+		var reviveSections = allSections;
+		for (int i = 0; i < reviveSections.Length; i++)
 		{
-			pickups[i].CheckForPreviousRespawnLane();
+			reviveSections[i].CheckForPreviousRespawnLane();
 		}
 	}
 

@@ -27,8 +27,8 @@ public class Section_Part_Fish : MonoBehaviour
 	/// </summary>
 	public void OnFinishJump()
 	{
-		fish.transform.position = jumpLocations.GetChild(Random.Range(0, jumpLocations.childCount)).transform.position;
-		fish.transform.rotation = Quaternion.Euler(Vector3.up * Random.Range(0, 360));
+		fish.position = jumpLocations.GetChild(Random.Range(0, jumpLocations.childCount)).position;
+		fish.rotation = Quaternion.Euler(Vector3.up * Random.Range(0, 360));
 
 		StartCoroutine(Jump(Random.Range(2.0f, 4.0f)));
 	}

@@ -7,19 +7,19 @@ public class SingleRecycler
 {
     private readonly List<GameObject> objectList;
     private GameObject[] objectToRecycle;
-    public SingleRecycler(GameObject[] go)
+    public SingleRecycler(GameObject[] prefabs)
     {
-        objectList = new List<GameObject>(go.Length);
-        objectToRecycle = go;
+        objectList = new List<GameObject>(prefabs.Length);
+        objectToRecycle = prefabs;
 
-        for (int i = 0; i < go.Length; i++)
+        for (int i = 0; i < prefabs.Length; i++)
         {
-            GameObject objectPrefab = go[i];
+            GameObject objectPrefab = prefabs[i];
             if (objectPrefab == null)
                 continue;
 
             GameObject instance = GameObject.Instantiate(objectPrefab);
-            instance.gameObject.SetActive(false);
+            instance.SetActive(false);
             objectList.Add(instance);
         }
 
@@ -39,7 +39,7 @@ public class SingleRecycler
             if(item == null){
                 Debug.LogError("NOOOOO, unable to create new object!");
             }
-            item.gameObject.SetActive(true);
+            item.SetActive(true);
             return item;
         }
     }
@@ -59,7 +59,7 @@ public class SingleRecycler
             if(item == null){
                 Debug.LogError("NOOOOO, unable to create new object!");
             }
-            item.gameObject.SetActive(true);
+            item.SetActive(true);
 
 			return item;
         }
@@ -67,6 +67,6 @@ public class SingleRecycler
 
      public void FreeObject(GameObject objectToFree)
      {
-    	objectToFree.gameObject.SetActive(false);
+    	objectToFree.SetActive(false);
     }
 }

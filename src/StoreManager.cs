@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class StoreManager : MonoBehaviour {
 
-	public delegate void PurchasesRestoredHandler(PurchasableItem items);
+	public delegate void PurchasesRestoredHandler(PurchasableItem item);
 	public PurchasesRestoredHandler onPurchasesRestored;
 
 	public delegate void ItemPurchasedHandler(string id, decimal coinsLeft);
@@ -74,7 +74,7 @@ public class StoreManager : MonoBehaviour {
 	}
 	
 	void onPurchaseFailed( Unibill.PurchaseFailedEvent purchaseEvent ) {
-		ShowError("Purchase failed", true);
+		ShowStatus("Purchase failed", true);
 	}
 	
 	/// Called when a purchase completes.
@@ -89,17 +89,17 @@ public class StoreManager : MonoBehaviour {
 			onItemPurchased(item.Id, Unibiller.GetCurrencyBalance("coins"));
 		
 		UpdateBalance();
-		ShowError("Purchase complete!");
+		ShowStatus("Purchase complete!");
 		
 		GameSettings.instance.UnlockCharacter(item.Id);
 		SoundManager.instance.Play(SoundManager.instance.unlockPlayer);
 		GameSettings.instance.OnIAP();
 	}
 
-	private void ShowError (string msg, bool isError = false) {
+	private void ShowStatus (string msg, bool isError = false) {
 		// Status appears over the store window when one exists, otherwise under the object tagged
 		// UI.
-		Transform parent = null;;
+		Transform parent = null;
 		UI_Store store = FindObjectOfType<UI_Store>();
 
 		if(store != null){
@@ -125,13 +125,13 @@ public class StoreManager : MonoBehaviour {
 	}
 
 	public void RestoreTransactions () {
-		ShowError("Restoring transactions...");
+		ShowStatus("Restoring transactions...");
 		
 		Unibiller.restoreTransactions();
 	}
 
 	public void PurchaseCharacter (string id) {
-		ShowError("Processing...");
+		ShowStatus("Processing...");
 		
 		Unibiller.initiatePurchase(id, string.Empty);
 	}

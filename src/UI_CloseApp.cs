@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class UI_CloseApp : MonoBehaviour {
-    float currentTimeScale;
+    float savedTimeScale;
     bool audioWasMuted;
     public void OnClose()
     {
@@ -12,7 +12,7 @@ public class UI_CloseApp : MonoBehaviour {
     public void OnCancel()
     {
         AudioListener.pause = audioWasMuted;
-        Time.timeScale = currentTimeScale;
+        Time.timeScale = savedTimeScale;
         // The prompt is destroyed rather than hidden, so each opening needs a new instance.
         Destroy( gameObject );
     }
@@ -26,7 +26,7 @@ public class UI_CloseApp : MonoBehaviour {
         audioWasMuted = AudioListener.pause;
         AudioListener.pause = true;
         transform.SetAsLastSibling();
-        currentTimeScale = Time.timeScale;
+        savedTimeScale = Time.timeScale;
         Time.timeScale = 0f;
     }
 }

@@ -66,7 +66,7 @@ public class UI_PanelDeath : MonoBehaviour
             UIManager.instance.OnNotConnected();
             return;
         }
-        // Game audio is muted before the ad plays; the shown code does not unmute it.
+        // Game audio is muted before the ad plays and is not unmuted here.
         SoundManager.instance.InstantMuteAll();
 
         AdManager.instance.ShowReward( "REWARD_FREECOINS" );
@@ -129,12 +129,12 @@ public class UI_PanelDeath : MonoBehaviour
         int coins = (int)StoreManager.instance.currentBalance - GameManager.instance.beginGameCoinsAmount;
         if ( uiCoins != null )
         {
-            string prediction = string.Empty;
+            string sign = string.Empty;
             if ( coins > 0 )
             {
-                prediction = "+";
+                sign = "+";
             }
-            uiCoins.text = prediction + coins.ToString();
+            uiCoins.text = sign + coins.ToString();
         }
         if ( uiTime != null )
         {

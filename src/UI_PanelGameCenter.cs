@@ -7,8 +7,8 @@ public class UI_PanelGameCenter : MonoBehaviour
 
     string origText;
 	
-	GameSettings GS;
-    GameSaveData SD;
+	GameSettings gameSettings;
+    GameSaveData saveData;
 
     /// <summary>
     /// The original text is kept as a format template, because OnEnable replaces mainText.text with
@@ -21,10 +21,10 @@ public class UI_PanelGameCenter : MonoBehaviour
 
 	void OnEnable()
     {
-        GS = Singleton<GameSettings>.Instance;
-        SD = GS.saveData;
+        gameSettings = Singleton<GameSettings>.Instance;
+        saveData = gameSettings.saveData;
         // If the settings are missing, the panel hides itself and goes no further.
-        if ( SD.settings != null )
+        if ( saveData.settings != null )
         { }
         else
         {
@@ -34,7 +34,7 @@ public class UI_PanelGameCenter : MonoBehaviour
         }
 
 		// The panel is only visible once GameSettings has finished initialising.
-		gameObject.SetActive(GS.initialized);
+		gameObject.SetActive(gameSettings.initialized);
         transform.SetAsLastSibling();
 		mainText.text = string.Format( origText,"Leaderboards" );
 	}

@@ -12,7 +12,7 @@ public class UI_Pause_Button : MonoBehaviour
 
     void Awake()
     {
-        // These subscriptions are added in Awake and are never removed in the shown code.
+        // These subscriptions are added in Awake and are never removed.
         GameManager.instance.player.onPlayerStateChange += OnPlayerStateChange;
         GameManager.instance.onGameStateChange += OnGameStateChange;
     }

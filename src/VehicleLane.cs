@@ -66,11 +66,11 @@ public class VehicleLane : MonoBehaviour {
 		}
 
 		while(!wasSpawned){
-			BP_Vehicle vehiclePrefab = GameManager.instance.GetVehicle().GetComponent<BP_Vehicle>();
+			BP_Vehicle vehicle = GameManager.instance.GetVehicle().GetComponent<BP_Vehicle>();
 			bool offScreen = false;
 			Vector3 offScreenPos = spawnPos;
 
-			if(vehiclePrefab != null){
+			if(vehicle != null){
 
 				if(Recalculated){
 					Vector3 screenPos = Camera.main.WorldToScreenPoint(spawnPos);
@@ -100,21 +100,21 @@ public class VehicleLane : MonoBehaviour {
 					}
 				}
 
-				vehiclePrefab.vehicleSettings.speed = speed;
-				vehiclePrefab.vehicleSettings.lane = this;
-				vehiclePrefab.transform.position = spawnPos - vehiclePrefab.frontBumperOffset * direction - (actualDist * direction);
+				vehicle.vehicleSettings.speed = speed;
+				vehicle.vehicleSettings.lane = this;
+				vehicle.transform.position = spawnPos - vehicle.frontBumperOffset * direction - (actualDist * direction);
 
-				vehiclePrefab.transform.rotation = beginPoint.rotation;
+				vehicle.transform.rotation = beginPoint.rotation;
 
 
-				spawnPos = vehiclePrefab.transform.position - vehiclePrefab.rearBumperOffset * direction;
+				spawnPos = vehicle.transform.position - vehicle.rearBumperOffset * direction;
 				if(direction == Vector3.right)
-					wasSpawned = vehiclePrefab.transform.position.x < beginPoint.position.x;
+					wasSpawned = vehicle.transform.position.x < beginPoint.position.x;
 				else
-					wasSpawned = vehiclePrefab.transform.position.x > beginPoint.position.x;
+					wasSpawned = vehicle.transform.position.x > beginPoint.position.x;
 
-				vehicleList.Add(vehiclePrefab);
-				vehiclePrefab.OnRespawn();
+				vehicleList.Add(vehicle);
+				vehicle.OnRespawn();
 			}
 
 			count++;
