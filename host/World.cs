@@ -1,5 +1,5 @@
 // The play scene "World": the managers of a run, the road of sections, the hero under the camera,
-// and the HUD and panels. The road follows the World geometry of the shared brief.
+// and the HUD and panels.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -69,9 +69,9 @@ static partial class Scenes {
 		popups.CanvasRect = ui;
 		GameObject popup = Make.Prefab("Popup");
 		popup.AddComponent<RectTransform>();
-		ScorePopupsPopup play = popup.AddComponent<ScorePopupsPopup>();
-		play.textField = Make.Label("PopupText", popup.transform);
-		play.anim = Make.Anim(popup, ("Play", "DoDisable", 1f));
+		ScorePopupsPopup scorePopup = popup.AddComponent<ScorePopupsPopup>();
+		scorePopup.textField = Make.Label("PopupText", popup.transform);
+		scorePopup.anim = Make.Anim(popup, ("Play", "DoDisable", 1f));
 		popups.scorePopupPrefab = new[] { popup };
 
 		// The pause screen shows by its canvas group; a tap on "Continue" counts down.
